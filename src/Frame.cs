@@ -1,0 +1,71 @@
+/*
+ * Abstract base for media frames whose subclasses report their media coding. Each frame owns two
+ * disposable handles and a buffer size that is counted in one memory-pressure tracker shared by
+ * every frame. Dispose() takes the managed path, which releases the handles and suppresses
+ * finalization, while Dispose(false) removes the buffer size from the shared tracker instead.
+ */
+using System;
+
+namespace TorreVio
+{
+    internal abstract class Frame : IFrame
+    {
+        /// @return MediaCoding
+        public abstract MediaCoding Type
+        {
+            get;
+        }
+        
+        private void DisposeManaged() {
+        }
+
+        private void DisposeNative() {
+            m_memoryPressure.Remove((long)m_bufferSize);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                // The nested finally blocks release m_mutex and then m_pFrame even if an earlier
+                // step throws.
+                try {
+                    // Do the managed dispose
+                    DisposeManaged();
+                } finally { try { m_mutex.Dispose(); } finally { try { m_pFrame.Dispose(); } finally {} }
+                }
+            }
+            else
+            {
+                // Do the unmanaged dispose
+                DisposeNative();
+            }
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected readonly Owl.pm m_pFrame;
+        protected readonly Owl.g m_mutex;
+
+        protected ulong m_bufferSize;
+        protected static MemoryPressure m_memoryPressure;
+
+        private Byte[] m_defaultByteArray;
+
+        static Frame()
+        {
+            TimeSpan minPressureDecayDelay = new TimeSpan(0, 0, 0, 10, 0);
+            TimeSpan maxPressureDecayDelay = new TimeSpan(0, 0, 0, 0, 500);
+            const long minReclaimInBytes = 1024L * 1024;
+            const long maxReclaimInBytes = 1024L * 1024 * 256;
+            // Built once per process and shared by all frames, with byte bounds of 1 MiB and 256
+            // MiB; the 500 ms span is passed before the 10 s span.
+            m_memoryPressure = new MemoryPressure(
+                minReclaimInBytes, maxReclaimInBytes, maxPressureDecayDelay, minPressureDecayDelay);
+        }
+    }
+}
