@@ -81,7 +81,7 @@ namespace TorreVio
         protected System.WeakReference m_pwAcc;
         protected DataStoreCbProxy m_pCbProxy;
         protected unsafe DataStoreNativeImpl* m_pNativeImpl;
-        protected readonly Owl.g m_mapMutex;
+        protected readonly Owl.NativeMutexHolder m_mapMutex;
         private Dictionary<String, Device> m_deviceMap;
         private Dictionary<String, TextSource> m_textSourceMap;
         private List<TextSource> m_deletedTextSources;

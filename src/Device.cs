@@ -34,7 +34,7 @@ namespace TorreVio
         private DeviceNativeImpl* m_pNativeImpl = null;
         private DataStore m_pDataStore = null;
         private Dictionary<string, Entity> m_entityMap = null;
-		private readonly Owl.g m_mapMutex = new Owl.g();
+		private readonly Owl.NativeMutexHolder m_mapMutex = new Owl.NativeMutexHolder();
 
 		public DataStore GetParent()
 		{

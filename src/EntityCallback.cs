@@ -61,7 +61,7 @@ namespace TorreVio
 		}
 	}
 
-	internal class EntityCamera : Entity, IEntityCamera
+	internal partial class EntityCamera : Entity, IEntityCamera
 	{
 		~EntityCamera()
 		{

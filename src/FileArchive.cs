@@ -4,7 +4,7 @@ namespace TorreVio
     /// Class representing File Archives in the SDK domain.
     /// File Archives are enumerated from the GalrarelControlCenter instance.
     /// </summary>
-    class FileArchive : DataStore, IFileArchive
+    partial class FileArchive : DataStore, IFileArchive
     {
         ~FileArchive()
         {

@@ -8,7 +8,7 @@ using System;
 
 namespace TorreVio
 {
-    internal abstract class Frame : IFrame
+    internal abstract partial class Frame : IFrame
     {
         /// @return MediaCoding
         public abstract MediaCoding Type
@@ -48,8 +48,8 @@ namespace TorreVio
             GC.SuppressFinalize(this);
         }
 
-        protected readonly Owl.pm m_pFrame;
-        protected readonly Owl.g m_mutex;
+        protected readonly Owl.NativeObjectHolder m_pFrame;
+        protected readonly Owl.NativeMutexHolder m_mutex;
 
         protected ulong m_bufferSize;
         protected static MemoryPressure m_memoryPressure;

@@ -26,7 +26,7 @@ namespace TorreVio
         private bool m_bReleased;
         private Dictionary<string, Nvr> m_nvrMap;
         private Dictionary<string, FileArchive> m_fileArchiveMap;
-        private readonly Owl.Mutex m_mapMutex;
+        private readonly Owl.NativeMutexHolder m_mapMutex;
 
         public virtual event UuidHandler NvrListAdd
         {

@@ -14,7 +14,7 @@ using System.Windows.Forms;
 
 namespace TorreVio
 {
-    internal class GalrarelSdkImpl : IDisposable
+    internal partial class GalrarelSdkImpl : IDisposable
     {
         public AvgError Shutdown()
         {
@@ -53,7 +53,7 @@ namespace TorreVio
             return result;
         }
         
-        private void ShutdownApplication_()
+        internal void ShutdownApplication_()
         {
             Debug.WriteLine("Call to exit application");
             Application.ExitThread();
@@ -78,7 +78,7 @@ namespace TorreVio
         private uint m_accInstanceCount;
         private SdkInitMode m_initMode;
         private Thread m_thread;
-        private readonly Owl.pq m_mutex;
+        private readonly Owl.NativeMutexHolder m_mutex;
 
         protected virtual void Dispose(bool disposing)
         {

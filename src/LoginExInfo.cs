@@ -9,7 +9,7 @@ using System.Runtime.InteropServices;
 
 namespace TorreVio
 {
-    internal class LoginExInfo : ILoginExInfo, IDisposable
+    internal partial class LoginExInfo : ILoginExInfo, IDisposable
     {
         private readonly Owl.wq m_pNativeImpl;
         private void ReleaseManaged()

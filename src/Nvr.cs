@@ -5,9 +5,7 @@ namespace TorreVio
     /// <summary>
     /// Delegates for NVR events
     /// </summary>
-    public delegate void VoidHandler();
     public delegate void BoolHandler(bool value0);
-    public delegate void UuidHandler(string value0);
 
     /// <summary>
     /// Class representing Network Video Recorders (NVRs) in the SDK domain.

@@ -114,7 +114,7 @@ namespace TorreVio
 
 	}
 
-	internal class StreamCallback : Stream, IStreamCallback
+	internal partial class StreamCallback : Stream, IStreamCallback
 	{
 		~StreamCallback()
 		{
@@ -168,7 +168,7 @@ namespace TorreVio
 		}
 	}
 
-	internal class StreamWindow : Stream, IStreamWindow
+	internal partial class StreamWindow : Stream, IStreamWindow
 	{
 		~StreamWindow()
 		{

@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using Galrarel;
+
+namespace TorreVio
+{
+    internal struct DataStoreNativeImpl
+    {
+        public int m_dataStoreClass;
+        public int m_conn;
+    }
+
+    internal partial class DataStore
+    {
+        protected unsafe DataStore(GalrarelControlCenter acc, string uuid)
+        {
+            Uuid = uuid;
+            m_mapMutex = new Owl.NativeMutexHolder();
+            m_pwAcc = new WeakReference(acc);
+            m_deviceMap = new Dictionary<string, Device>();
+            m_textSourceMap = new Dictionary<string, TextSource>();
+            m_deletedTextSources = new List<TextSource>();
+            m_pNativeImpl = (DataStoreNativeImpl*)Marshal.AllocHGlobal(sizeof(DataStoreNativeImpl));
+            m_pNativeImpl->m_dataStoreClass = NativeMethods.OpenDataStore(acc.Acc, uuid);
+            m_pNativeImpl->m_conn = NativeMethods.Connect(acc.Acc, m_pNativeImpl->m_dataStoreClass);
+        }
+
+        internal string Uuid { get; }
+        internal unsafe int Conn => m_pNativeImpl == null ? 0 : m_pNativeImpl->m_conn;
+        internal GalrarelControlCenter Acc => m_pwAcc.Target as GalrarelControlCenter;
+
+        /// <summary>Hands the proxy's callbacks to the core.</summary>
+        protected void ConnectCallbacks(DataStoreCbProxy proxy)
+        {
+            m_pCbProxy = proxy;
+        }
+
+        public virtual IDevice GetDevice(string deviceId) { throw new NotImplementedException(); }
+        public virtual ITextSource GetTextSource(string textSourceId) { throw new NotImplementedException(); }
+        internal unsafe void HandleDeviceListAddEvent(std.bc* deviceId) { throw new NotImplementedException(); }
+        internal unsafe void HandleTextSourceListAddEvent(std.bc* textSourceId) { throw new NotImplementedException(); }
+        internal unsafe void HandleTextSourceListRemoveEvent(std.bc* textSourceId) { throw new NotImplementedException(); }
+
+        /// <summary>Managed release: the devices and text sources, then the native part.</summary>
+        private void gco()
+        {
+            gcp();
+            m_pCbProxy?.Dispose();
+        }
+
+        /// <summary>Native release, once: drops the callbacks and the core's data store.</summary>
+        private unsafe void gcp()
+        {
+            if (m_pNativeImpl == null) return;
+            NativeMethods.Disconnect(m_pNativeImpl->m_conn);
+            NativeMethods.CloseHandle(m_pNativeImpl->m_dataStoreClass);
+            Marshal.FreeHGlobal((IntPtr)m_pNativeImpl);
+            m_pNativeImpl = null;
+        }
+    }
+}

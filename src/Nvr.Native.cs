@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using Galrarel;
+
+namespace TorreVio
+{
+    partial class Nvr
+    {
+        public Nvr(GalrarelControlCenter acc, string uuid) : base(acc, uuid)
+        {
+            m_alarmMap = new Dictionary<string, Alarm>();
+            NvrCbProxy proxy = new NvrCbProxy(this);
+            ConnectCallbacks(proxy);
+            NativeMethods.Listen(Conn, new NvrInfoChangeDelegate(proxy.HandleNvrInfoChange), new NvrReadyDelegate(proxy.NvrReady));
+        }
+
+        public virtual string Name => NativeMethods.GetNvrName(Conn);
+        public virtual string Hostname => NativeMethods.GetNvrHostname(Conn);
+        public virtual IPAddress Address => IPAddress.Parse(NativeMethods.GetNvrAddress(Conn));
+        public virtual ushort Port => NativeMethods.GetNvrPort(Conn);
+        public virtual Version NvrSoftwareVersion => new Version(NativeMethods.GetNvrSoftwareVersion(Conn));
+        public virtual bool Online => NativeMethods.GetNvrOnline(Conn);
+        public virtual bool Ready => NativeMethods.GetNvrReady(Conn);
+
+        public virtual LoginResult Login(string userName, string passWord) { throw new NotImplementedException(); }
+        public virtual LoginResult Login(string userName, string passWord, uint reserved) { throw new NotImplementedException(); }
+        public virtual ILoginExInfo LoginExStart(string userName) { throw new NotImplementedException(); }
+        public virtual ILoginExInfo LoginExStart(string userName, uint reserved) { throw new NotImplementedException(); }
+        public virtual LoginResult LoginExEnd(ILoginExInfo loginExInfo, string hash) { throw new NotImplementedException(); }
+        public virtual bool Authenticated { get { throw new NotImplementedException(); } }
+        public virtual AvgError Logout() { throw new NotImplementedException(); }
+
+        public virtual bool HasAlarms { get { throw new NotImplementedException(); } }
+        public virtual IAlarm GetAlarmById(string alarmId) { throw new NotImplementedException(); }
+        public virtual IAlarm GetAlarmByName(string alarmName) { throw new NotImplementedException(); }
+        public virtual List<IAlarm> Alarms { get { throw new NotImplementedException(); } }
+        internal unsafe void HandleAlarmListAddEvent(std.bc* addedAlarmId) { throw new NotImplementedException(); }
+        internal unsafe void HandleAlarmListRemoveEvent(std.bc* removedAlarmId) { throw new NotImplementedException(); }
+
+        private void ReleaseManaged_()
+        {
+        }
+    }
+}
