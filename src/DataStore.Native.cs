@@ -31,20 +31,42 @@ namespace TorreVio
         internal GalrarelControlCenter Acc => m_pwAcc.Target as GalrarelControlCenter;
 
         /// <summary>Hands the proxy's callbacks to the core.</summary>
-        protected void ConnectCallbacks(DataStoreCbProxy proxy)
+        protected unsafe void ConnectCallbacks(DataStoreCbProxy proxy)
         {
             m_pCbProxy = proxy;
+            NativeMethods.ListenDataStore(Conn, new DeviceListAddDelegate(proxy.HandleDeviceListAdd),
+                new TextSourceListAddDelegate(proxy.HandleTextSourceListAdd), new TextSourceListRemoveDelegate(proxy.HandleTextSourceListRemove));
         }
 
-        public virtual IDevice GetDevice(string deviceId) { throw new NotImplementedException(); }
+        public virtual IDevice GetDevice(string deviceId)
+        {
+            lock (m_mapMutex) return deviceId != null && m_deviceMap.TryGetValue(deviceId, out var device) ? device : null;
+        }
         public virtual ITextSource GetTextSource(string textSourceId) { throw new NotImplementedException(); }
-        internal unsafe void HandleDeviceListAddEvent(std.bc* deviceId) { throw new NotImplementedException(); }
-        internal unsafe void HandleTextSourceListAddEvent(std.bc* textSourceId) { throw new NotImplementedException(); }
-        internal unsafe void HandleTextSourceListRemoveEvent(std.bc* textSourceId) { throw new NotImplementedException(); }
+        /// <summary>A device was reported: creates it, then raises DeviceListAdd on the invoker's thread.</summary>
+        internal unsafe void HandleDeviceListAddEvent(std.bc* deviceId)
+        {
+            string id = StringOps.StdStringToSystemString(deviceId);
+            lock (m_mapMutex)
+            {
+                if (m_pNativeImpl == null || m_deviceMap.ContainsKey(id)) return;
+                m_deviceMap[id] = new Device(this, id);
+            }
+            Invoker.BeginInvoke(new UuidHandler(RaiseDeviceListAddEventGuiT_), id);
+        }
+        internal unsafe void HandleTextSourceListAddEvent(std.bc* textSourceId) { }
+        internal unsafe void HandleTextSourceListRemoveEvent(std.bc* textSourceId) { }
 
         /// <summary>Managed release: the devices and text sources, then the native part.</summary>
         private void gco()
         {
+            List<Device> devices;
+            lock (m_mapMutex)
+            {
+                devices = new List<Device>(m_deviceMap.Values);
+                m_deviceMap.Clear();
+            }
+            foreach (Device device in devices) device.Dispose();
             gcp();
             m_pCbProxy?.Dispose();
         }

@@ -1,32 +1,70 @@
 using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using Galrarel;
+
 namespace TorreVio
 {
-    internal struct DeviceNativeImpl { public int m_conn; }
-    internal struct EntityNativeImpl { public int m_conn; }
-    internal partial class Device
+    internal struct DeviceNativeImpl
     {
-        public virtual IEntity GetEntity(string entityId) { throw new NotImplementedException(); }
-        internal unsafe void HandleEntityListAddEvent(std.bc* entityId) { throw new NotImplementedException(); }
-        private void InvokeDispose() { }
-        private void ReleaseNativeImpl() { }
+        public int m_conn;
     }
-    internal partial class Entity
+
+    internal unsafe partial class Device
     {
-        private void ReleaseNativeImpl() { }
-    }
-    internal partial class EntityCamera
-    {
-        protected override unsafe void SetupPrivateImpl_(Galrarel.eo* pEntity) { throw new NotImplementedException(); }
-        public virtual AvgError SetManualRecording(bool bRecord) { throw new NotImplementedException(); }
-    }
-    internal class TextSource : ITextSource
-    {
-        public event VoidHandler InfoChanged;
-        public bool Valid => throw new NotImplementedException();
-        public string ReportingNvrUuid => throw new NotImplementedException();
-        public string ReportingDataStoreUuid => throw new NotImplementedException();
-        public string TextSourceId => throw new NotImplementedException();
-        public string Name => throw new NotImplementedException();
-        public TextSourceState State => throw new NotImplementedException();
+        public Device(DataStore dataStore, string deviceId)
+        {
+            m_pDataStore = dataStore;
+            DeviceId = deviceId;
+            m_entityMap = new Dictionary<string, Entity>();
+            m_pCbProxy = new DeviceCbProxy(this);
+            m_pNativeImpl = (DeviceNativeImpl*)Marshal.AllocHGlobal(sizeof(DeviceNativeImpl));
+            m_pNativeImpl->m_conn = NativeMethods.ConnectDevice(dataStore.Conn, deviceId,
+                new DeviceInfoChangeDelegate(m_pCbProxy.HandleDeviceInfoChange), new EntityListAddDelegate(m_pCbProxy.HandleDeviceEntityListAdd));
+        }
+
+        ~Device() { Dispose(false); }
+
+        internal string DeviceId { get; }
+        internal int Conn => m_pNativeImpl == null ? 0 : m_pNativeImpl->m_conn;
+
+        public virtual IEntity GetEntity(string entityId)
+        {
+            lock (m_mapMutex) return entityId != null && m_entityMap.TryGetValue(entityId, out var entity) ? entity : null;
+        }
+
+        /// <summary>An entity was reported: creates it by its type, then raises EntityListAdd on the invoker's thread.</summary>
+        public void HandleEntityListAddEvent(std.bc* addedEntityId)
+        {
+            string id = StringOps.StdStringToSystemString(addedEntityId);
+            lock (m_mapMutex)
+            {
+                if (m_pNativeImpl == null || m_entityMap.ContainsKey(id)) return;
+                if ((EntityType)NativeMethods.GetEntityType(Conn, id) != EntityType.Camera) return;
+                m_entityMap[id] = new EntityCamera(this, id);
+            }
+            Invoker.BeginInvoke(new UuidHandler(RaiseEntityListAddEventGuiT_), id);
+        }
+
+        private void InvokeDispose()
+        {
+            List<Entity> entities;
+            lock (m_mapMutex)
+            {
+                entities = new List<Entity>(m_entityMap.Values);
+                m_entityMap.Clear();
+            }
+            foreach (Entity entity in entities) entity.Dispose();
+            ReleaseNativeImpl();
+            m_pCbProxy.Dispose();
+        }
+
+        private void ReleaseNativeImpl()
+        {
+            if (m_pNativeImpl == null) return;
+            NativeMethods.Disconnect(m_pNativeImpl->m_conn);
+            Marshal.FreeHGlobal((IntPtr)m_pNativeImpl);
+            m_pNativeImpl = null;
+        }
     }
 }

@@ -25,6 +25,11 @@ namespace TorreVio
 		Far = 2,
 	}
 
+	internal unsafe delegate void DeviceListAddDelegate(std.bc* addedDeviceId);
+	internal unsafe delegate void EntityListAddDelegate(std.bc* addedEntityId);
+	internal delegate void DeviceInfoChangeDelegate();
+	internal delegate void EntityInfoChangeDelegate();
+
 	public interface IDataStore
 	{
 		/// <summary>Whether this is a recorder or a file archive.</summary>

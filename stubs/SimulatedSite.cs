@@ -22,10 +22,32 @@ namespace Galrarel
 		public ushort Port;
 		public Version Version;
 		public bool Online = true, Ready;
+		public readonly List<SimEvent> Events = new List<SimEvent>();
+
+		/// <summary>The recorder records an event: kept for queries and sent to event streams.</summary>
+		public void Record(SimEvent e)
+		{
+			e.NvrUuid = Uuid;
+			lock (Events) Events.Add(e);
+			OnRecorded(e);
+		}
+
+		partial void OnRecorded(SimEvent e);
+	}
+
+	/// <summary>An event as a recorder records it; Fields holds its own fields under their interface property names.</summary>
+	internal class SimEvent
+	{
+		public TorreVio.EventType Type;
+		public DateTime Time = DateTime.UtcNow;
+		public string NvrUuid, Name, Message;
+		public TorreVio.EventLinkMode LinkMode;
+		public SimEvent Linked;
+		public readonly Dictionary<string, object> Fields = new Dictionary<string, object>();
 	}
 
 	/// <summary>The host's part: the simulated site of recorders, devices, cameras, alarms and text sources.</summary>
-	public static partial class SimulatedSite
+	public static unsafe partial class SimulatedSite
 	{
 		internal static readonly List<SimRecorder> Recorders = new List<SimRecorder>();
 
