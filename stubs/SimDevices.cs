@@ -12,6 +12,7 @@ namespace Galrarel
 	internal partial class SimDataStore
 	{
 		public readonly List<SimDevice> Devices = new List<SimDevice>();
+		public readonly List<SimTextSource> TextSources = new List<SimTextSource>();
 		public SimDevice Device(string id) { lock (Devices) return Devices.FirstOrDefault(d => d.Id == id); }
 	}
 
@@ -30,6 +31,28 @@ namespace Galrarel
 		public bool Ptz, Audio;
 		public Size Resolution;
 		public DateTime RecordedFrom, RecordedTo;
+
+		/// <summary>Draws the camera's picture at time t: a scene that moves with time, the camera's name and the time.</summary>
+		public Bitmap Render(DateTime t, Size size)
+		{
+			var bmp = new Bitmap(Math.Max(1, size.Width), Math.Max(1, size.Height));
+			using (var g = Graphics.FromImage(bmp))
+			{
+				g.Clear(Color.FromArgb(Id.GetHashCode() & 0x7f7f7f | 0x202020));
+				float x = (float)(t.TimeOfDay.TotalSeconds % 60 / 60 * bmp.Width);
+				g.FillEllipse(Brushes.Orange, x, bmp.Height / 3f, bmp.Width / 8f, bmp.Height / 3f);
+				using (var font = new Font(FontFamily.GenericSansSerif, Math.Max(6, bmp.Height / 16f)))
+					g.DrawString(Name + " " + t.ToString("yyyy-MM-dd HH:mm:ss.fff"), font, Brushes.White, 2, 2);
+			}
+			return bmp;
+		}
+	}
+
+	internal class SimTextSource
+	{
+		public string Id = Guid.NewGuid().ToString(), Name;
+		public SimDataStore Store;
+		public TextSourceState State = TextSourceState.Enabled;
 	}
 
 	public static unsafe partial class SimulatedSite

@@ -23,6 +23,8 @@ namespace Galrarel
 		public Version Version;
 		public bool Online = true, Ready;
 		public readonly List<SimEvent> Events = new List<SimEvent>();
+		/// <summary>The user logged in from each core instance (by its handle).</summary>
+		public readonly Dictionary<int, string> Sessions = new Dictionary<int, string>();
 
 		/// <summary>The recorder records an event: kept for queries and sent to event streams.</summary>
 		public void Record(SimEvent e)
