@@ -13,6 +13,7 @@ namespace TorreVio
             NvrCbProxy proxy = new NvrCbProxy(this);
             ConnectCallbacks(proxy);
             NativeMethods.Listen(Conn, new NvrInfoChangeDelegate(proxy.HandleNvrInfoChange), new NvrReadyDelegate(proxy.NvrReady));
+            m_pLicenseAbilities = new LicenseAbilities(this);
         }
 
         public virtual string Name => NativeMethods.GetNvrName(Conn);
@@ -23,13 +24,13 @@ namespace TorreVio
         public virtual bool Online => NativeMethods.GetNvrOnline(Conn);
         public virtual bool Ready => NativeMethods.GetNvrReady(Conn);
 
-        public virtual LoginResult Login(string userName, string passWord) { throw new NotImplementedException(); }
-        public virtual LoginResult Login(string userName, string passWord, uint reserved) { throw new NotImplementedException(); }
-        public virtual ILoginExInfo LoginExStart(string userName) { throw new NotImplementedException(); }
-        public virtual ILoginExInfo LoginExStart(string userName, uint reserved) { throw new NotImplementedException(); }
-        public virtual LoginResult LoginExEnd(ILoginExInfo loginExInfo, string hash) { throw new NotImplementedException(); }
-        public virtual bool Authenticated { get { throw new NotImplementedException(); } }
-        public virtual AvgError Logout() { throw new NotImplementedException(); }
+        public virtual LoginResult Login(string userName, string passWord) => (LoginResult)NativeMethods.Login(Conn, userName, passWord);
+        public virtual LoginResult Login(string userName, string passWord, uint reserved) => Login(userName, passWord);
+        public virtual ILoginExInfo LoginExStart(string userName) => new LoginExInfo(NativeMethods.LoginExStart(Conn, userName));
+        public virtual ILoginExInfo LoginExStart(string userName, uint reserved) => LoginExStart(userName);
+        public virtual unsafe LoginResult LoginExEnd(ILoginExInfo loginExInfo, string hash) => (LoginResult)NativeMethods.LoginExEnd(Conn, ((LoginExInfo)loginExInfo).NativeRef, hash);
+        public virtual bool Authenticated => NativeMethods.GetAuthenticated(Conn);
+        public virtual AvgError Logout() => (AvgError)NativeMethods.Logout(Conn);
 
         public virtual bool HasAlarms { get { throw new NotImplementedException(); } }
         public virtual IAlarm GetAlarmById(string alarmId) { throw new NotImplementedException(); }
@@ -40,6 +41,7 @@ namespace TorreVio
 
         private void ReleaseManaged_()
         {
+            m_pLicenseAbilities.Dispose();
         }
     }
 }
