@@ -92,7 +92,7 @@ namespace TorreVio
         /// <summary>Releases the native core instance once.</summary>
         private unsafe void OnFinalize()
         {
-            lock (m_pCbProxy)
+            lock (m_mapMutex)
             {
                 if (m_bReleased) return;
                 m_bReleased = true;
