@@ -14,6 +14,7 @@ namespace TorreVio
             ConnectCallbacks(proxy);
             NativeMethods.Listen(Conn, new NvrInfoChangeDelegate(proxy.HandleNvrInfoChange), new NvrReadyDelegate(proxy.NvrReady));
             m_pLicenseAbilities = new LicenseAbilities(this);
+            unsafe { NativeMethods.ListenAlarms(Conn, new AlarmListAddDelegate(proxy.HandleAlarmListAdd), new AlarmListRemoveDelegate(proxy.HandleAlarmListRemove)); }
         }
 
         public virtual string Name => NativeMethods.GetNvrName(Conn);
@@ -32,16 +33,44 @@ namespace TorreVio
         public virtual bool Authenticated => NativeMethods.GetAuthenticated(Conn);
         public virtual AvgError Logout() => (AvgError)NativeMethods.Logout(Conn);
 
-        public virtual bool HasAlarms { get { throw new NotImplementedException(); } }
-        public virtual IAlarm GetAlarmById(string alarmId) { throw new NotImplementedException(); }
-        public virtual IAlarm GetAlarmByName(string alarmName) { throw new NotImplementedException(); }
-        public virtual List<IAlarm> Alarms { get { throw new NotImplementedException(); } }
-        internal unsafe void HandleAlarmListAddEvent(std.bc* addedAlarmId) { throw new NotImplementedException(); }
-        internal unsafe void HandleAlarmListRemoveEvent(std.bc* removedAlarmId) { throw new NotImplementedException(); }
+        public virtual bool HasAlarms { get { lock (m_mapMutex) return m_alarmMap.Count > 0; } }
+        public virtual List<IAlarm> Alarms { get { lock (m_mapMutex) return new List<IAlarm>(m_alarmMap.Values); } }
+        public virtual IAlarm GetAlarmById(string alarmId)
+        {
+            lock (m_mapMutex) return alarmId != null && m_alarmMap.TryGetValue(alarmId, out var alarm) ? alarm : null;
+        }
+        public virtual IAlarm GetAlarmByName(string alarmName)
+        {
+            lock (m_mapMutex) foreach (Alarm alarm in m_alarmMap.Values) if (alarm.Name == alarmName) return alarm;
+            return null;
+        }
+
+        /// <summary>An alarm was reported: creates it, then raises AlarmAdd on the invoker's thread.</summary>
+        internal unsafe void HandleAlarmListAddEvent(std.bc* addedAlarmId)
+        {
+            string id = StringOps.StdStringToSystemString(addedAlarmId);
+            lock (m_mapMutex)
+            {
+                if (Conn == 0 || m_alarmMap.ContainsKey(id)) return;
+                m_alarmMap[id] = new Alarm(this, id);
+            }
+            Invoker.BeginInvoke(new UuidHandler(RaiseAlarmListAddEventGuiT_), id);
+        }
+
+        /// <summary>An alarm was removed: drops it, then raises AlarmRemove on the invoker's thread.</summary>
+        internal unsafe void HandleAlarmListRemoveEvent(std.bc* removedAlarmId)
+        {
+            string id = StringOps.StdStringToSystemString(removedAlarmId);
+            lock (m_mapMutex) if (!m_alarmMap.Remove(id)) return;
+            Invoker.BeginInvoke(new UuidHandler(RaiseAlarmListRemoveEventGuiT_), id);
+        }
 
         private void ReleaseManaged_()
         {
             m_pLicenseAbilities.Dispose();
+            List<Alarm> alarms;
+            lock (m_mapMutex) { alarms = new List<Alarm>(m_alarmMap.Values); m_alarmMap.Clear(); }
+            foreach (Alarm alarm in alarms) alarm.Dispose();
         }
     }
 }

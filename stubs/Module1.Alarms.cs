@@ -2,7 +2,7 @@
 using Galrarel;
 internal static unsafe partial class Module1
 {
-	public static object ehe(ao* alarm) { throw new System.NotImplementedException(); }
-	public static void efz(object alarm) { throw new System.NotImplementedException(); }
-	public static void ega(object alarm) { throw new System.NotImplementedException(); }
+	public static SimAlarmRef ehe(ao* alarm) => Core.Get<SimAlarmRef>(alarm->h);
+	public static void efz(SimAlarmRef alarm) => NativeMethods.SetAlarmAssigned(alarm, true);
+	public static void ega(SimAlarmRef alarm) => NativeMethods.SetAlarmAssigned(alarm, false);
 }
