@@ -28,6 +28,7 @@ namespace TorreVio
 	}
 
 	public delegate void ExportProgressHandler(ExportState state, ExportProgress progress);
+	internal unsafe delegate void ExportUpdateDelegate(Galrarel.IExport.ExportState_t* state, Galrarel.IExport.ExportProgress_t* progress);
 
 	public enum BackupState
 	{
@@ -39,6 +40,7 @@ namespace TorreVio
 	}
 
 	public delegate void BackupProgressChange();
+	internal delegate void BackupChangeDelegate();
 
 	public interface IBackup : System.IDisposable
 	{

@@ -23,6 +23,12 @@ namespace TorreVio
             if (acc != null) acc.HandleNvrListAddEvent(nvrUuid);
         }
 
+        public unsafe void HandleFileArchiveListAdd(std.bc* dataStoreUuid, std.bc* nvrUuid)
+        {
+            GalrarelControlCenter acc = m_parent.Target as GalrarelControlCenter;
+            if (acc != null) acc.HandleFileArchiveListAddEvent(dataStoreUuid, nvrUuid);
+        }
+
         protected virtual void Dispose(bool disposing) { }
         public void Dispose() { Dispose(true); GC.SuppressFinalize(this); }
     }
@@ -37,7 +43,8 @@ namespace TorreVio
             m_pCbProxy = new GalrarelControlCenterCbProxy(this);
             m_pNativeImpl = (GalrarelControlCenterNativeImpl*)Marshal.AllocHGlobal(sizeof(GalrarelControlCenterNativeImpl));
             GalrarelSdk.Holder.AccInstanceAdded();
-            m_pNativeImpl->m_acc = NativeMethods.CreateCore(new NvrListAddDelegate(m_pCbProxy.HandleNvrListAdd));
+            m_pNativeImpl->m_acc = NativeMethods.CreateCore(new NvrListAddDelegate(m_pCbProxy.HandleNvrListAdd),
+                new FileArchiveListAddDelegate(m_pCbProxy.HandleFileArchiveListAdd));
         }
 
         ~GalrarelControlCenter() { Dispose(false); }
@@ -61,15 +68,30 @@ namespace TorreVio
             lock (m_mapMutex) return nvrUuid != null && m_nvrMap.TryGetValue(nvrUuid, out var nvr) ? nvr : null;
         }
 
-        public virtual IFileArchive GetFileArchive(string dataStoreUuid) { throw new NotImplementedException(); }
-        public virtual AvgError OpenFileArchive(string path) { throw new NotImplementedException(); }
+        /// <summary>An archive file was opened: creates its FileArchive, then raises FileArchiveListAdd on the invoker's thread.</summary>
+        public unsafe void HandleFileArchiveListAddEvent(std.bc* dataStoreUuid, std.bc* nvrUuid)
+        {
+            string uuid = StringOps.StdStringToSystemString(dataStoreUuid);
+            lock (m_mapMutex)
+            {
+                if (m_bReleased || m_fileArchiveMap.ContainsKey(uuid)) return;
+                m_fileArchiveMap[uuid] = new FileArchive(this, uuid);
+            }
+            Invoker.BeginInvoke(new Uuid2Handler(RaiseFileArchiveListAddEventGuiT_), uuid, StringOps.StdStringToSystemString(nvrUuid));
+        }
+
+        public virtual IFileArchive GetFileArchive(string dataStoreUuid)
+        {
+            lock (m_mapMutex) return dataStoreUuid != null && m_fileArchiveMap.TryGetValue(dataStoreUuid, out var archive) ? archive : null;
+        }
+        public virtual unsafe AvgError OpenFileArchive(string path) => (AvgError)NativeMethods.OpenFileArchive(Acc, path);
         public virtual IEventStreamer CreateEventStreamer() { throw new NotImplementedException(); }
         public virtual IRequestor CreateRequestor() { throw new NotImplementedException(); }
-        public virtual IExport CreateExport(ExportParams @params) { throw new NotImplementedException(); }
+        public virtual IExport CreateExport(ExportParams @params) => new Export(this, @params);
         public virtual IStreamGroup CreateStreamGroup() { throw new NotImplementedException(); }
         public virtual IStreamWindow CreateStreamWindow(IStreamGroup group, IEntity camera) { throw new NotImplementedException(); }
         public virtual IStreamCallback CreateStreamCallback(IStreamGroup group, IEntity camera) { throw new NotImplementedException(); }
-        public virtual IBackup CreateBackup(INvr nvr) { throw new NotImplementedException(); }
+        public virtual IBackup CreateBackup(INvr nvr) => new Backup((Nvr)nvr);
         public virtual IQuery CreateQuery(QueryParams @params) { throw new NotImplementedException(); }
 
         /// <summary>Explicit dispose: disposes the recorders and file archives, then releases the core instance.</summary>

@@ -2,11 +2,12 @@
 using Galrarel;
 internal static unsafe partial class Module1
 {
-	public static object evv(gm* export) { throw new System.NotImplementedException(); }
-	public static int evo(object export) { throw new System.NotImplementedException(); }
-	public static int evp(object export) { throw new System.NotImplementedException(); }
-	public static int evq(object export) { throw new System.NotImplementedException(); }
-	public static int evr(object export) { throw new System.NotImplementedException(); }
-	public static int evs(object export) { throw new System.NotImplementedException(); }
-	public static int evu(object export) { throw new System.NotImplementedException(); }
+	public static SimExport evv(gm* export) => Core.Get<SimExport>(export->h);
+	public static int evo(SimExport export) => export.Start();
+	public static int evp(SimExport export) => export.Stop();
+	public static int evq(SimExport export) => export.Pause();
+	public static int evr(SimExport export) => export.Resume();
+	public static int evs(SimExport export) { lock (export) return (int)export.State; }
+	public static IExport.ExportProgress_t evt(SimExport export) { lock (export) return export.Progress; }
+	public static int evu(SimExport export) { lock (export) return (int)export.Error; }
 }

@@ -15,11 +15,11 @@ namespace Galrarel
 	internal static unsafe partial class NativeMethods
 	{
 		#region Core instance and discovery
-		public static AccT CreateCore(NvrListAddDelegate nvrListAdd)
+		public static AccT CreateCore(NvrListAddDelegate nvrListAdd, FileArchiveListAddDelegate fileArchiveListAdd)
 		{
 			var core = new SimCore();
 			core.Handle = Core.Add(core);
-			core.Conn = Core.Connect(core.Handle, core, nvrListAdd);
+			core.Conn = Core.Connect(core.Handle, core, nvrListAdd, fileArchiveListAdd);
 			lock (SimulatedSite.Recorders) foreach (var r in SimulatedSite.Recorders) ReportNvr(r, core.Conn);
 			return new AccT { h = core.Handle };
 		}
