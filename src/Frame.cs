@@ -1,8 +1,8 @@
 /*
  * Abstract base for media frames whose subclasses report their media coding. Each frame owns two
  * disposable handles and a buffer size that is counted in one memory-pressure tracker shared by
- * every frame. Dispose() takes the managed path, which releases the handles and suppresses
- * finalization, while Dispose(false) removes the buffer size from the shared tracker instead.
+ * every frame. Dispose() takes the managed path, which removes the buffer size from the shared
+ * tracker, releases the handles and suppresses finalization; Dispose(false) only removes the size.
  */
 using System;
 
@@ -17,6 +17,7 @@ namespace TorreVio
         }
         
         private void DisposeManaged() {
+            DisposeNative();
         }
 
         private void DisposeNative() {

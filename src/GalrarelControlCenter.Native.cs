@@ -64,11 +64,11 @@ namespace TorreVio
         public virtual IFileArchive GetFileArchive(string dataStoreUuid) { throw new NotImplementedException(); }
         public virtual AvgError OpenFileArchive(string path) { throw new NotImplementedException(); }
         public virtual IEventStreamer CreateEventStreamer() { throw new NotImplementedException(); }
-        public virtual IRequestor CreateRequestor() { throw new NotImplementedException(); }
+        public virtual IRequestor CreateRequestor() => new Requestor(this);
         public virtual IExport CreateExport(ExportParams @params) { throw new NotImplementedException(); }
-        public virtual IStreamGroup CreateStreamGroup() { throw new NotImplementedException(); }
-        public virtual IStreamWindow CreateStreamWindow(IStreamGroup group, IEntity camera) { throw new NotImplementedException(); }
-        public virtual IStreamCallback CreateStreamCallback(IStreamGroup group, IEntity camera) { throw new NotImplementedException(); }
+        public virtual IStreamGroup CreateStreamGroup() => new StreamGroup(this);
+        public virtual IStreamWindow CreateStreamWindow(IStreamGroup group, IEntity camera) => new StreamWindow(this, (StreamGroup)group, (EntityCamera)camera);
+        public virtual IStreamCallback CreateStreamCallback(IStreamGroup group, IEntity camera) => new StreamCallback(this, (StreamGroup)group, (EntityCamera)camera);
         public virtual IBackup CreateBackup(INvr nvr) { throw new NotImplementedException(); }
         public virtual IQuery CreateQuery(QueryParams @params) { throw new NotImplementedException(); }
 

@@ -20,6 +20,15 @@ namespace TorreVio
 
 		private System.WeakReference m_parent;
 
+		public unsafe void HandleQueryResponseFrame(uint requestId, Galrarel.AvgError_t error, Galrarel.cn* pResult)
+		{
+			Requestor requestor = m_parent.Target as Requestor;
+			if (requestor != null)
+			{
+				requestor.HandleQueryResponseFrameEvent(requestId, error, pResult);
+			}
+		}
+
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
 		protected virtual void Dispose( [MarshalAs( UnmanagedType.U1 )] bool disposing )
 		{

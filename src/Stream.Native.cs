@@ -1,72 +1,72 @@
 using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
+using Galrarel;
+
 namespace TorreVio
 {
-    internal struct StreamNativeImpl { public int m_conn; }
-    internal struct StreamGroupNativeImpl { public Galrarel.StreamGroupRef m_streamGroup; }
-    internal struct RequestorNativeImpl { public int m_conn; }
-    internal class AsynchFrameResult : IAsyncResult
+    internal struct StreamNativeImpl
     {
-        public object AsyncState => null; public System.Threading.WaitHandle AsyncWaitHandle => null; public bool CompletedSynchronously => false; public bool IsCompleted => false;
-        public IFrame EndInvoke() { throw new NotImplementedException(); }
-        public bool SetCancelled() { throw new NotImplementedException(); }
+        public ft m_stream;
+        public int m_conn;
     }
-    internal abstract partial class Stream
+
+    internal abstract unsafe partial class Stream
     {
-        private void end_() { }
-        public virtual bool Enable { get; set; }
-        public virtual Rectangle SourceImageDimensions { get { throw new NotImplementedException(); } }
-        public virtual Rectangle DisplayedSourceRect { get; set; }
-        public virtual RectangleF DisplayedSourceRectF { get; set; }
-        public virtual Overlay Overlays { get; set; }
-        public virtual bool AudioPresent { get { throw new NotImplementedException(); } }
-        public virtual bool EnableAudio { get; set; }
-        public virtual bool AudioOutPresent { get { throw new NotImplementedException(); } }
-        public virtual bool EnableAudioOut { get; set; }
-        public virtual bool AdjustPlaybackStartTime(DateTime startTime, out DateTime adjustedStartTime) { throw new NotImplementedException(); }
-        public virtual bool AdjustPlaybackEndTime(DateTime endTime, out DateTime adjustedEndTime) { throw new NotImplementedException(); }
-    }
-    internal partial class StreamCallback
-    {
-        protected override unsafe void SetupPrivateImpl_(Galrarel.ft* pStream) { throw new NotImplementedException(); }
-        public virtual bool QueueingEnabled { get; set; }
-        public virtual MediaCoding StreamFrameType { get; set; }
-        public virtual Size OutputSize { get; set; }
-        public virtual float EncodeQuality { get; set; }
-        public virtual IFrame GetFrame(TimeSpan timeout) { throw new NotImplementedException(); }
-        public virtual IAsyncResult BeginGetFrame(TimeSpan timeout, AsyncCallback asyncCallback, object asyncState) { throw new NotImplementedException(); }
-    }
-    internal partial class StreamWindow
-    {
-        protected override unsafe void SetupPrivateImpl_(Galrarel.ft* pStream) { throw new NotImplementedException(); }
-        public virtual System.Windows.Forms.Control StreamControl { set { throw new NotImplementedException(); } }
-    }
-    internal partial class StreamGroup
-    {
-        private void end_() { }
-        public virtual IStream FocusedStream { set { throw new NotImplementedException(); } }
-        public virtual bool Repeat { get; set; }
-        public virtual void Play() { throw new NotImplementedException(); }
-        public virtual void Pause() { throw new NotImplementedException(); }
-        public virtual bool IsPaused { get { throw new NotImplementedException(); } }
-        public virtual void Step(bool bFwd) { throw new NotImplementedException(); }
-        public virtual double Speed { get; set; }
-        public virtual AvgError SetCurrentPosition(DateTime dateTime) { throw new NotImplementedException(); }
-        public virtual AvgError SetCurrentPositionWithBounds(DateTime minTime, DateTime maxTime, DateTime currentTime) { throw new NotImplementedException(); }
-        public virtual void GetCurrentTimeBounds(out DateTime minTime, out DateTime maxTime) { throw new NotImplementedException(); }
-        public virtual DateTime CurrentPosition { get { throw new NotImplementedException(); } }
-    }
-    internal abstract partial class Frame
-    {
-        public virtual DateTime Timestamp { get { throw new NotImplementedException(); } }
-        public virtual byte[] GetAsArray() { throw new NotImplementedException(); }
-        public virtual System.IO.Stream GetAsStream() { throw new NotImplementedException(); }
-    }
-    internal partial class Requestor
-    {
-        private void end_() { }
-        public virtual bool IsBusy { get { throw new NotImplementedException(); } }
-        public virtual uint OutstandingImageCount { get { throw new NotImplementedException(); } }
-        public virtual void Query(uint requestId, RequestParams @params) { throw new NotImplementedException(); }
+        protected Stream(GalrarelControlCenter acc, StreamGroup group, EntityCamera camera)
+        {
+            m_acc = acc;
+            m_pNativeFactory = new Owl.pr(NativeMethods.OpenStreamFactory(acc.Acc));
+            m_pNativeImpl = (StreamNativeImpl*)Marshal.AllocHGlobal(sizeof(StreamNativeImpl));
+            m_pNativeImpl->m_stream = NativeMethods.CreateStream(m_pNativeFactory.GetRef(), group.NativeRef, camera.Conn);
+            SetupPrivateImpl_(&m_pNativeImpl->m_stream);
+        }
+
+        private readonly GalrarelControlCenter m_acc;
+        internal int Conn => m_pNativeImpl == null ? 0 : m_pNativeImpl->m_conn;
+
+        /// <summary>Hands the proxy's audio callbacks to the core.</summary>
+        protected void ConnectCallbacks_(ft* pStream)
+        {
+            m_pCbProxy = new StreamCbProxy(this);
+            m_pNativeImpl->m_conn = NativeMethods.ConnectStream(m_acc.Acc, pStream, new StreamAudioAvailableDelegate(m_pCbProxy.HandleStreamAudioAvailable),
+                new StreamAudioOutAvailableDelegate(m_pCbProxy.HandleStreamAudioOutAvailable));
+        }
+
+        /// <summary>Releases the native stream once: stops it, drops its callbacks and the core's stream.</summary>
+        private void end_()
+        {
+            if (m_pNativeImpl == null) return;
+            NativeMethods.ReleaseStream(&m_pNativeImpl->m_stream);
+            NativeMethods.Disconnect(m_pNativeImpl->m_conn);
+            Marshal.FreeHGlobal((IntPtr)m_pNativeImpl);
+            m_pNativeImpl = null;
+            m_pCbProxy?.Dispose();
+        }
+
+        public virtual bool Enable { get => NativeMethods.GetStreamEnabled(Conn); set => NativeMethods.SetStreamEnabled(Conn, value); }
+        public virtual Rectangle SourceImageDimensions => new Rectangle(Point.Empty, NativeMethods.GetStreamSourceSize(Conn));
+        public virtual RectangleF DisplayedSourceRectF { get => NativeMethods.GetStreamView(Conn); set => NativeMethods.SetStreamView(Conn, value); }
+        public virtual Rectangle DisplayedSourceRect
+        {
+            get { Size s = SourceImageDimensions.Size; RectangleF v = DisplayedSourceRectF; return Rectangle.Round(new RectangleF(v.X * s.Width, v.Y * s.Height, v.Width * s.Width, v.Height * s.Height)); }
+            set { Size s = SourceImageDimensions.Size; DisplayedSourceRectF = new RectangleF((float)value.X / s.Width, (float)value.Y / s.Height, (float)value.Width / s.Width, (float)value.Height / s.Height); }
+        }
+        public virtual Overlay Overlays { get => NativeMethods.GetStreamOverlays(Conn); set => NativeMethods.SetStreamOverlays(Conn, value); }
+        public virtual bool AudioPresent => NativeMethods.GetStreamAudioPresent(Conn);
+        public virtual bool EnableAudio { get => NativeMethods.GetStreamAudio(Conn); set => NativeMethods.SetStreamAudio(Conn, value); }
+        public virtual bool AudioOutPresent => NativeMethods.GetStreamAudioOutPresent(Conn);
+        public virtual bool EnableAudioOut { get => NativeMethods.GetStreamAudioOut(Conn); set => NativeMethods.SetStreamAudioOut(Conn, value); }
+
+        public virtual bool AdjustPlaybackStartTime(DateTime startTime, out DateTime adjustedStartTime) => Adjust_(startTime, true, out adjustedStartTime);
+        public virtual bool AdjustPlaybackEndTime(DateTime endTime, out DateTime adjustedEndTime) => Adjust_(endTime, false, out adjustedEndTime);
+
+        /// <summary>The recorded time nearest t from the start or end side; t itself when there is none.</summary>
+        private bool Adjust_(DateTime t, bool start, out DateTime adjusted)
+        {
+            bool ok = NativeMethods.AdjustStreamTime(Conn, t, start, out adjusted);
+            if (!ok) adjusted = t;
+            return ok;
+        }
     }
 }

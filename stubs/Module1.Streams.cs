@@ -2,6 +2,6 @@
 using Galrarel;
 internal static unsafe partial class Module1
 {
-	public static object fmz(StreamGroupRef* group) { throw new System.NotImplementedException(); }
-	public static int fmu(object group) { throw new System.NotImplementedException(); }
+	public static object fmz(StreamGroupRef* group) => Core.Get<SimStreamGroup>(group->h);
+	public static int fmu(object group) => (int)((SimStreamGroup)group).Mode;
 }
