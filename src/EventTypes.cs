@@ -13,11 +13,9 @@ namespace TorreVio
 		Unknown = 0,
 		Alarm,
 		Application,
-		Database,
 		Device,
 		Storage,
 		System,
-		User,
 	}
 
 	/// <summary>How an event relates to another: a start paired with its end.</summary>
@@ -28,18 +26,19 @@ namespace TorreVio
 		End,
 	}
 
+	/// <summary>Event kinds; each value holds its EventCategory in the bits above the low 8.</summary>
 	public enum EventType
 	{
 		Unknown = 0,
-		AlarmAcknowledged, AlarmAssigned, AlarmPurged, AlarmTriggered,
-		ApplicationLicenseExpiry,
-		DeviceCommunicationLost, DeviceFailoverStarted, DeviceLprMatch, DeviceLprPlateFound, DeviceLprPlateLost,
+		AlarmAcknowledged = (int)EventCategory.Alarm << 8, AlarmAssigned, AlarmPurged, AlarmTriggered,
+		ApplicationLicenseExpiry = (int)EventCategory.Application << 8,
+		DeviceCommunicationLost = (int)EventCategory.Device << 8, DeviceFailoverStarted, DeviceLprMatch, DeviceLprPlateFound, DeviceLprPlateLost,
 		DeviceNoData, DevicePacketsLost, DevicePresetTourStarted, DeviceRecordInterrupted, DeviceRecordingStarted,
 		DeviceRecordingStopped, DeviceTextSourceEvent, DeviceTextTransactionEnd, DeviceTextTransactionStart,
-		StorageBackupEnded, StorageBackupStarted, StorageCreateBookmarkFailed, StorageLowDiskSpace, StorageRecoveryEnded,
+		StorageBackupEnded = (int)EventCategory.Storage << 8, StorageBackupStarted, StorageCreateBookmarkFailed, StorageLowDiskSpace, StorageRecoveryEnded,
 		StorageUpgradeDataEnded, StorageVolumeFailed, StorageVolumeRestored, StorageWriteQueueFull, StorageWritesBlocked,
 		StorageWritesFailed,
-		SystemEmailError, SystemHardwareError, SystemNetInterfaceAdded, SystemNetworkInterfaceRemoved, SystemPluginLoadError,
+		SystemEmailError = (int)EventCategory.System << 8, SystemHardwareError, SystemNetInterfaceAdded, SystemNetworkInterfaceRemoved, SystemPluginLoadError,
 		SystemServerConnectionLost, SystemServerDisconnected, SystemServerIncompatible,
 	}
 

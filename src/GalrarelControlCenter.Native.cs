@@ -63,14 +63,14 @@ namespace TorreVio
 
         public virtual IFileArchive GetFileArchive(string dataStoreUuid) { throw new NotImplementedException(); }
         public virtual AvgError OpenFileArchive(string path) { throw new NotImplementedException(); }
-        public virtual IEventStreamer CreateEventStreamer() { throw new NotImplementedException(); }
+        public virtual IEventStreamer CreateEventStreamer() => new EventStreamer(this);
         public virtual IRequestor CreateRequestor() { throw new NotImplementedException(); }
         public virtual IExport CreateExport(ExportParams @params) { throw new NotImplementedException(); }
         public virtual IStreamGroup CreateStreamGroup() { throw new NotImplementedException(); }
         public virtual IStreamWindow CreateStreamWindow(IStreamGroup group, IEntity camera) { throw new NotImplementedException(); }
         public virtual IStreamCallback CreateStreamCallback(IStreamGroup group, IEntity camera) { throw new NotImplementedException(); }
         public virtual IBackup CreateBackup(INvr nvr) { throw new NotImplementedException(); }
-        public virtual IQuery CreateQuery(QueryParams @params) { throw new NotImplementedException(); }
+        public virtual IQuery CreateQuery(QueryParams @params) => @params.Type == QueryType.Continuable ? new QueryContinuable(this, @params) : new Query(this, @params);
 
         /// <summary>Explicit dispose: disposes the recorders and file archives, then releases the core instance.</summary>
         private void OnDispose()
