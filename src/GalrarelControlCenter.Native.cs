@@ -85,14 +85,14 @@ namespace TorreVio
             lock (m_mapMutex) return dataStoreUuid != null && m_fileArchiveMap.TryGetValue(dataStoreUuid, out var archive) ? archive : null;
         }
         public virtual unsafe AvgError OpenFileArchive(string path) => (AvgError)NativeMethods.OpenFileArchive(Acc, path);
-        public virtual IEventStreamer CreateEventStreamer() { throw new NotImplementedException(); }
+        public virtual IEventStreamer CreateEventStreamer() => new EventStreamer(this);
         public virtual IRequestor CreateRequestor() => new Requestor(this);
         public virtual IExport CreateExport(ExportParams @params) => new Export(this, @params);
         public virtual IStreamGroup CreateStreamGroup() => new StreamGroup(this);
         public virtual IStreamWindow CreateStreamWindow(IStreamGroup group, IEntity camera) => new StreamWindow(this, (StreamGroup)group, (EntityCamera)camera);
         public virtual IStreamCallback CreateStreamCallback(IStreamGroup group, IEntity camera) => new StreamCallback(this, (StreamGroup)group, (EntityCamera)camera);
         public virtual IBackup CreateBackup(INvr nvr) => new Backup((Nvr)nvr);
-        public virtual IQuery CreateQuery(QueryParams @params) { throw new NotImplementedException(); }
+        public virtual IQuery CreateQuery(QueryParams @params) => @params.Type == QueryType.Continuable ? new QueryContinuable(this, @params) : new Query(this, @params);
 
         /// <summary>Explicit dispose: disposes the recorders and file archives, then releases the core instance.</summary>
         private void OnDispose()
