@@ -29,8 +29,12 @@ namespace TorreVio.Tests
 		public void BackupRunsToItsEndAndIsRecorded()
 		{
 			Nvr.Login("admin", "pw");
+			var streamed = new List<IEvent>();
+			using (IEventStreamer streamer = Acc.CreateEventStreamer())
 			using (IBackup b = Acc.CreateBackup(Nvr))
 			{
+				streamer.NewEvent += e => { lock (streamed) streamed.Add(e); };
+				streamer.Start();
 				int changes = 0;
 				b.ProgressChanged += () => Interlocked.Increment(ref changes);
 				Assert.Equal(AvgError.Success, b.Start());
@@ -41,6 +45,12 @@ namespace TorreVio.Tests
 				Assert.Equal(false, started.Fields["ScheduledBackup"]);
 				Assert.Equal(BackupStateFlags.Completed, ended.Fields["Flags"]);
 				Assert.Same(started, ended.Linked);
+				Assert.True(WaitFor(() => { lock (streamed) return streamed.OfType<IEventStorageBackupEnded>().Any(); }));
+				lock (streamed)
+				{
+					Assert.False(streamed.OfType<IEventStorageBackupStarted>().Single().ScheduledBackup);
+					Assert.Equal(BackupStateFlags.Completed, streamed.OfType<IEventStorageBackupEnded>().Single().Flags);
+				}
 			}
 		}
 

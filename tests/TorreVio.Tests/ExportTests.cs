@@ -104,6 +104,13 @@ namespace TorreVio.Tests
 			Assert.Equal(EntityType.Camera, WaitFor(() => door.GetEntity(m_camA)).Type);
 			Assert.Null(door.GetEntity(m_camB));
 			Assert.Null(archive.GetDevice(m_yard));
+			using (IRequestor req = Acc.CreateRequestor())
+			{
+				IFrame frame = null;
+				req.ResultFrameReceived += (id, e, f) => frame = f;
+				req.Query(1, new RequestParams { DataStoreUuid = uuid, DeviceId = m_camA, Timestamp = m_t0.AddMinutes(20), TimestampRoundMode = QueryMatch.Closest, Resolution = new Size(160, 120) });
+				Assert.Equal(m_t0.AddMinutes(20), WaitFor(() => frame).Timestamp);
+			}
 			int changed = 0;
 			archive.InfoChanged += () => Interlocked.Increment(ref changed);
 			Assert.Equal(AvgError.Success, archive.Close());
