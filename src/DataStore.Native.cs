@@ -42,7 +42,10 @@ namespace TorreVio
         {
             lock (m_mapMutex) return deviceId != null && m_deviceMap.TryGetValue(deviceId, out var device) ? device : null;
         }
-        public virtual ITextSource GetTextSource(string textSourceId) { throw new NotImplementedException(); }
+        public virtual ITextSource GetTextSource(string textSourceId)
+        {
+            lock (m_mapMutex) return textSourceId != null && m_textSourceMap.TryGetValue(textSourceId, out var textSource) ? textSource : null;
+        }
         /// <summary>A device was reported: creates it, then raises DeviceListAdd on the invoker's thread.</summary>
         internal unsafe void HandleDeviceListAddEvent(std.bc* deviceId)
         {
@@ -54,19 +57,46 @@ namespace TorreVio
             }
             Invoker.BeginInvoke(new UuidHandler(RaiseDeviceListAddEventGuiT_), id);
         }
-        internal unsafe void HandleTextSourceListAddEvent(std.bc* textSourceId) { }
-        internal unsafe void HandleTextSourceListRemoveEvent(std.bc* textSourceId) { }
+        /// <summary>A text source was reported: creates it, then raises TextSourceAdd on the invoker's thread.</summary>
+        internal unsafe void HandleTextSourceListAddEvent(std.bc* textSourceId)
+        {
+            string id = StringOps.StdStringToSystemString(textSourceId);
+            lock (m_mapMutex)
+            {
+                if (m_pNativeImpl == null || m_textSourceMap.ContainsKey(id)) return;
+                m_textSourceMap[id] = new TextSource(this, id);
+            }
+            Invoker.BeginInvoke(new UuidHandler(RaiseTextSourceListAddEventGuiT_), id);
+        }
+        /// <summary>A text source was removed: keeps it among the deleted ones, then raises TextSourceRemove.</summary>
+        internal unsafe void HandleTextSourceListRemoveEvent(std.bc* textSourceId)
+        {
+            string id = StringOps.StdStringToSystemString(textSourceId);
+            lock (m_mapMutex)
+            {
+                if (!m_textSourceMap.TryGetValue(id, out TextSource textSource)) return;
+                m_textSourceMap.Remove(id);
+                m_deletedTextSources.Add(textSource);
+            }
+            Invoker.BeginInvoke(new UuidHandler(RaiseTextSourceListRemoveEventGuiT_), id);
+        }
 
         /// <summary>Managed release: the devices and text sources, then the native part.</summary>
         private void gco()
         {
             List<Device> devices;
+            List<TextSource> textSources;
             lock (m_mapMutex)
             {
                 devices = new List<Device>(m_deviceMap.Values);
                 m_deviceMap.Clear();
+                textSources = new List<TextSource>(m_textSourceMap.Values);
+                textSources.AddRange(m_deletedTextSources);
+                m_textSourceMap.Clear();
+                m_deletedTextSources.Clear();
             }
             foreach (Device device in devices) device.Dispose();
+            foreach (TextSource textSource in textSources) textSource.Dispose();
             gcp();
             m_pCbProxy?.Dispose();
         }

@@ -37,7 +37,8 @@ namespace TorreVio
             m_pCbProxy = new GalrarelControlCenterCbProxy(this);
             m_pNativeImpl = (GalrarelControlCenterNativeImpl*)Marshal.AllocHGlobal(sizeof(GalrarelControlCenterNativeImpl));
             GalrarelSdk.Holder.AccInstanceAdded();
-            m_pNativeImpl->m_acc = NativeMethods.CreateCore(new NvrListAddDelegate(m_pCbProxy.HandleNvrListAdd));
+            // Under the map lock: the core reports recorders from its thread at once, and HandleNvrListAddEvent needs m_acc set.
+            lock (m_mapMutex) m_pNativeImpl->m_acc = NativeMethods.CreateCore(new NvrListAddDelegate(m_pCbProxy.HandleNvrListAdd));
         }
 
         ~GalrarelControlCenter() { Dispose(false); }

@@ -82,12 +82,13 @@ namespace Galrarel
 	{
 		static SimDataStore Store(int conn) => (SimDataStore)Core.Target(conn);
 
-		/// <summary>Adds a data store's list callbacks, then reports its devices through them.</summary>
+		/// <summary>Adds a data store's list callbacks, then reports its devices and text sources through them.</summary>
 		public static void ListenDataStore(int conn, DeviceListAddDelegate deviceListAdd, TextSourceListAddDelegate textSourceListAdd, TextSourceListRemoveDelegate textSourceListRemove)
 		{
 			Core.Listen(conn, deviceListAdd, textSourceListAdd, textSourceListRemove);
 			var ds = Store(conn);
 			lock (ds.Devices) foreach (var d in ds.Devices) Core.RaiseOn<DeviceListAddDelegate>(conn, cb => Core.WithString(d.Id, s => cb(s)));
+			lock (ds.TextSources) foreach (var t in ds.TextSources) Core.RaiseOn<TextSourceListAddDelegate>(conn, cb => Core.WithString(t.Id, s => cb(s)));
 		}
 
 		/// <summary>Connects a device's callbacks, then reports its entities; returns the connection (0 when unknown).</summary>
