@@ -32,15 +32,20 @@ namespace TorreVio.Tests
 		{
 			Nvr.Login("guard", "s3cret");
 			var states = new List<string>();
+			var streamed = new List<IEvent>();
+			IEventStreamer streamer = Acc.CreateEventStreamer();
+			streamer.NewEvent += e => { lock (streamed) streamed.Add(e); };
+			streamer.Start();
 			IEntityCamera cam = Cam(m_fixedId);
 			cam.ManualRecordStateChange += (nvr, dev, on) => states.Add(nvr + "/" + dev + "/" + on);
 			Assert.Equal(AvgError.Success, cam.SetManualRecording(true));
 			Assert.Equal(AvgError.Success, cam.SetManualRecording(false));
 			Assert.True(WaitFor(() => states.Count == 2));
 			Assert.Equal(new[] { NvrUuid + "/" + m_deviceId + "/True", NvrUuid + "/" + m_deviceId + "/False" }, states);
-			var events = SimulatedSite.Recorder(NvrUuid).Events;
-			Assert.Equal(new List<EventType> { EventType.DeviceRecordingStarted, EventType.DeviceRecordingStopped }, events.Select(e => e.Type));
-			Assert.Equal("Dome", events[0].Fields["DeviceName"]);
+			Assert.True(WaitFor(() => { lock (streamed) return streamed.Count == 2; }));
+			Assert.Equal("Dome", ((IEventDeviceRecordingStarted)streamed[0]).DeviceName);
+			Assert.Equal(m_deviceId, ((IEventDeviceRecordingStopped)streamed[1]).DeviceId);
+			streamer.Dispose();
 		}
 
 		[Fact]
