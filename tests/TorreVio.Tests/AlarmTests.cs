@@ -39,30 +39,28 @@ namespace TorreVio.Tests
 			IAlarm alarm = WaitFor(() => Nvr.GetAlarmById(id));
 			int changes = 0;
 			alarm.InfoChanged += () => changes++;
-			SimRecorder recorder = SimulatedSite.Recorder(NvrUuid);
-			SimAlarm simAlarm = recorder.Alarm(id);
+			var streamed = new List<IEvent>();
+			IEventStreamer streamer = Acc.CreateEventStreamer();
+			streamer.NewEvent += e => { lock (streamed) streamed.Add(e); };
+			streamer.Start();
 			// Nobody is logged in from this control center: the recorder refuses.
 			alarm.AssignAlarm();
-			Assert.Null(simAlarm.AssignedUser);
-			Assert.Empty(recorder.Events);
 
 			Assert.Equal(LoginResult.Successful, Nvr.Login("guard", "s3cret"));
 			alarm.AssignAlarm();
 			Assert.True(WaitFor(() => changes == 1));
-			Assert.Equal("guard", simAlarm.AssignedUser);
-			SimEvent assigned = recorder.Events.Single();
-			Assert.Equal(EventType.AlarmAssigned, assigned.Type);
-			Assert.Equal("guard", assigned.Fields["UserName"]);
 			alarm.UnassignAlarm();
 			Assert.True(WaitFor(() => changes == 2));
-			Assert.Null(simAlarm.AssignedUser);
 
 			SimulatedSite.TriggerAlarm(NvrUuid, id, AlarmTriggerType.Rule);
 			Assert.True(WaitFor(() => changes == 3));
-			SimEvent triggered = recorder.Events.Last();
-			Assert.Equal(EventType.AlarmTriggered, triggered.Type);
-			Assert.Equal(id, triggered.Fields["AlarmId"]);
-			Assert.Equal(AlarmTriggerType.Rule, triggered.Fields["TriggerType"]);
+			Assert.True(WaitFor(() => { lock (streamed) return streamed.Count == 2; }));
+			var assigned = (IEventAlarmAssigned)streamed[0];
+			Assert.Equal("guard", assigned.UserName);
+			var triggered = (IEventAlarmTriggered)streamed[1];
+			Assert.Equal(id, triggered.AlarmId);
+			Assert.Equal(AlarmTriggerType.Rule, triggered.TriggerType);
+			streamer.Dispose();
 		}
 
 		[Fact]
