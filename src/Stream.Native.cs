@@ -17,8 +17,9 @@ namespace TorreVio
         {
             m_acc = acc;
             m_pNativeFactory = new Owl.pr(NativeMethods.OpenStreamFactory(acc.Acc));
+            ft stream = NativeMethods.CreateStream(m_pNativeFactory.GetRef(), group.NativeRef, camera.Conn);
             m_pNativeImpl = (StreamNativeImpl*)Marshal.AllocHGlobal(sizeof(StreamNativeImpl));
-            m_pNativeImpl->m_stream = NativeMethods.CreateStream(m_pNativeFactory.GetRef(), group.NativeRef, camera.Conn);
+            m_pNativeImpl->m_stream = stream;
             SetupPrivateImpl_(&m_pNativeImpl->m_stream);
         }
 

@@ -38,7 +38,7 @@ namespace Galrarel
 			var bmp = new Bitmap(Math.Max(1, size.Width), Math.Max(1, size.Height));
 			using (var g = Graphics.FromImage(bmp))
 			{
-				g.Clear(Color.FromArgb(Id.GetHashCode() & 0x7f7f7f | 0x202020));
+				g.Clear(Color.FromArgb(255, Color.FromArgb(Id.GetHashCode() & 0x7f7f7f | 0x202020)));
 				float x = (float)(t.TimeOfDay.TotalSeconds % 60 / 60 * bmp.Width);
 				g.FillEllipse(Brushes.Orange, x, bmp.Height / 3f, bmp.Width / 8f, bmp.Height / 3f);
 				using (var font = new Font(FontFamily.GenericSansSerif, Math.Max(6, bmp.Height / 16f)))

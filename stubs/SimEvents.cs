@@ -111,8 +111,7 @@ namespace Galrarel
 			if (s_ends.ContainsKey(e.Type)) e.LinkMode = EventLinkMode.Start;
 			if (!s_ends.ContainsValue(e.Type)) return;
 			e.LinkMode = EventLinkMode.End;
-			if (e.Linked != null) return;
-			e.Linked = r.Events.LastOrDefault(s => s.LinkMode == EventLinkMode.Start && s.Linked == null && s_ends.TryGetValue(s.Type, out var end) && end == e.Type
+			e.Linked = e.Linked ?? r.Events.LastOrDefault(s => s.LinkMode == EventLinkMode.Start && s.Linked == null && s_ends.TryGetValue(s.Type, out var end) && end == e.Type
 				&& Equals(Field(s, "DeviceId"), Field(e, "DeviceId")) && Equals(Field(s, "TextSourceId"), Field(e, "TextSourceId")));
 			if (e.Linked != null) e.Linked.Linked = e;
 		}

@@ -26,6 +26,7 @@ namespace Galrarel
 		public AvgError Error;
 		public IExport.ExportProgress_t Progress;
 		SimDataStore m_store;
+		public SimDataStore Store => m_store;
 		List<SimCamera> m_cams;
 		readonly HashSet<string> m_devices = new HashSet<string>();
 		FileStream m_file;
@@ -148,7 +149,8 @@ namespace Galrarel
 
 	internal static unsafe partial class NativeMethods
 	{
-		internal static SimDataStore FindStore(string uuid) => SimulatedSite.Recorder(uuid) ?? Core.All<SimDataStore>().FirstOrDefault(d => d.Uuid == uuid);
+		/// <summary>A recorder or an open file archive; null when unknown or closed.</summary>
+		internal static SimDataStore FindStore(string uuid) => SimulatedSite.Recorder(uuid) ?? Core.All<SimDataStore>().FirstOrDefault(d => d.Uuid == uuid && (d as SimFileArchive)?.Open != false);
 
 		public static void SetExportParams(SysExportParamsT* p, int type, string path, string dataStoreUuid, string[] cameraIds, DateTime from, DateTime to, Size size)
 		{
@@ -189,6 +191,7 @@ namespace Galrarel
 		{
 			SimFileArchive a = Arc(conn);
 			lock (a) { if (!a.Open) return (int)AvgError.InvalidState; a.Open = false; }
+			foreach (SimExport x in Core.All<SimExport>().Where(x => x.Store == a)) x.Stop();
 			Core.Raise<FileArchiveInfoChangeDelegate>(a, cb => cb());
 			return 0;
 		}

@@ -38,16 +38,17 @@ namespace Galrarel
 			return RecordedTo >= RecordedFrom && i >= 0 && i <= last;
 		}
 
-		/// <summary>Draws the picture at t, cropped to view (normalized) and scaled to size, with the overlays asked for.</summary>
-		public Bitmap Draw(DateTime t, RectangleF view, Size size, Overlay overlays, out Rectangle roi)
+		/// <summary>Draws the picture at t, cropped to view (normalized), scaled to size and decoded sampling every step-th pixel, with the overlays asked for.</summary>
+		public Bitmap Draw(DateTime t, RectangleF view, Size size, Overlay overlays, out Rectangle roi, int step)
 		{
 			roi = Rectangle.Round(new RectangleF(view.X * Resolution.Width, view.Y * Resolution.Height, view.Width * Resolution.Width, view.Height * Resolution.Height));
 			if (size.IsEmpty) size = roi.Size;
 			var bmp = new Bitmap(Math.Max(1, size.Width), Math.Max(1, size.Height), PixelFormat.Format32bppRgb);
 			using (var full = Render(t, Resolution))
+			using (var g = Graphics.FromImage(bmp)) g.DrawImage(full, new Rectangle(Point.Empty, bmp.Size), roi, GraphicsUnit.Pixel);
+			if (step > 1) Sample(bmp, step);
 			using (var g = Graphics.FromImage(bmp))
 			{
-				g.DrawImage(full, new Rectangle(Point.Empty, bmp.Size), roi, GraphicsUnit.Pixel);
 				var text = new List<string>();
 				if ((overlays & Overlay.DeviceName) != 0) text.Add(Device.Name);
 				if ((overlays & Overlay.CameraLocation) != 0) text.Add(Name);
@@ -60,10 +61,22 @@ namespace Galrarel
 			return bmp;
 		}
 
-		/// <summary>A frame at t: raw (32 bits a pixel, B G R and a pad byte) or Jpeg of the given quality.</summary>
-		public SimFrame Frame(DateTime t, RectangleF view, Size size, Overlay overlays, MediaCoding coding, float quality)
+		/// <summary>Gives each pixel the value of the sampled pixel at the start of its step-by-step block.</summary>
+		static void Sample(Bitmap bmp, int step)
 		{
-			using (var bmp = Draw(t, view, size, overlays, out Rectangle roi))
+			var bits = bmp.LockBits(new Rectangle(Point.Empty, bmp.Size), ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
+			int w = bits.Stride / 4;
+			var px = new int[w * bmp.Height];
+			System.Runtime.InteropServices.Marshal.Copy(bits.Scan0, px, 0, px.Length);
+			for (int y = 0; y < bmp.Height; y++) for (int x = 0; x < bmp.Width; x++) px[y * w + x] = px[(y - y % step) * w + x - x % step];
+			System.Runtime.InteropServices.Marshal.Copy(px, 0, bits.Scan0, px.Length);
+			bmp.UnlockBits(bits);
+		}
+
+		/// <summary>A frame at t: raw (32 bits a pixel, B G R and a pad byte) or Jpeg of the given quality.</summary>
+		public SimFrame Frame(DateTime t, RectangleF view, Size size, Overlay overlays, MediaCoding coding, float quality, int step)
+		{
+			using (var bmp = Draw(t, view, size, overlays, out Rectangle roi, step))
 			{
 				var f = new SimFrame { Time = t, Coding = coding == MediaCoding.Jpeg ? coding : MediaCoding.Raw, Size = bmp.Size, SourceRoi = roi, SourceSize = Resolution, Exposure = FrameInterval };
 				if (f.Coding == MediaCoding.Jpeg)
@@ -243,10 +256,10 @@ namespace Galrarel
 			}
 			DateTime t = Group.Position;
 			if (Group.Mode == PlaybackMode.Recorded && !Camera.FrameTime(t, QueryMatch.LessOrEqual, out t)) return;
-			if (window != null && window.IsHandleCreated && !window.IsDisposed) Show(Camera.Draw(t, View, window.ClientSize, Overlays, out _));
+			if (window != null && window.IsHandleCreated && !window.IsDisposed) Show(Camera.Draw(t, View, window.ClientSize, Overlays, out _, NativeMethods.Sampling(Conn)));
 			foreach (var r in reqs.Where(r => Cancel(r.Id)))
 			{
-				var f = new cn { h = Core.Add(Camera.Frame(t, View, r.Size, Overlays, r.Coding, r.Quality)) };
+				var f = new cn { h = Core.Add(Camera.Frame(t, View, r.Size, Overlays, r.Coding, r.Quality, NativeMethods.Sampling(Conn))) };
 				r.Cb(r.Id, (AvgError_t)AvgError.Success, &f);
 			}
 		}
@@ -271,6 +284,8 @@ namespace Galrarel
 	internal static unsafe partial class NativeMethods
 	{
 		#region Streams
+		/// <summary>The sampling step of a connection's core instance as its decompression bias says: Low 3, Medium 2, High and Max 1.</summary>
+		internal static int Sampling(int conn) => Math.Max(1, (int)(Core.Get<SimCore>(Core.AccOf(conn))?.Bias ?? 0));
 		public static az OpenStreamFactory(AccT* acc) => new az { h = Core.Add(Core.Get<SimCore>(acc->h)) };
 
 		static SimStreamGroup Group(StreamGroupRef* g) => Core.Get<SimStreamGroup>(g->h);
@@ -346,7 +361,7 @@ namespace Galrarel
 		/// <summary>Finds the camera (or the device's first camera) in the data store and answers with its frame, live or at the rounded time.</summary>
 		public static void RequestFrame(int conn, uint id, RequestParams p)
 		{
-			SimDataStore ds = SimulatedSite.Recorder(p.DataStoreUuid) ?? Core.All<SimDataStore>().FirstOrDefault(d => d.Uuid == p.DataStoreUuid);
+			SimDataStore ds = FindStore(string.IsNullOrEmpty(p.DataStoreUuid) ? p.NvrUuid : p.DataStoreUuid);
 			SimCamera cam = null;
 			if (ds != null) lock (ds.Devices) cam = ds.Devices.SelectMany(d => d.Cameras).FirstOrDefault(c => c.Id == p.DeviceId || c.Device.Id == p.DeviceId);
 			DateTime t = DateTime.UtcNow, max = p.TimestampMax == default ? DateTime.MaxValue : p.TimestampMax;
@@ -359,7 +374,7 @@ namespace Galrarel
 			}
 			Core.RaiseOn<QueryResponseFrameDelegate>(conn, cb =>
 			{
-				var r = new cn { h = found ? Core.Add(cam.Frame(t, new RectangleF(0, 0, 1, 1), size, Overlay.None, MediaCoding.Raw, 0)) : 0 };
+				var r = new cn { h = found ? Core.Add(cam.Frame(t, new RectangleF(0, 0, 1, 1), size, Overlay.None, MediaCoding.Raw, 0, Sampling(conn))) : 0 };
 				cb(id, (AvgError_t)(found ? AvgError.Success : AvgError.NotFound), found ? &r : null);
 			});
 		}

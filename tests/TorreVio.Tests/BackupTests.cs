@@ -45,6 +45,7 @@ namespace TorreVio.Tests
 				Assert.Equal(false, started.Fields["ScheduledBackup"]);
 				Assert.Equal(BackupStateFlags.Completed, ended.Fields["Flags"]);
 				Assert.Same(started, ended.Linked);
+				Assert.Same(ended, started.Linked);
 				Assert.True(WaitFor(() => { lock (streamed) return streamed.OfType<IEventStorageBackupEnded>().Any(); }));
 				lock (streamed)
 				{

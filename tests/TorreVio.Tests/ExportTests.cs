@@ -104,19 +104,32 @@ namespace TorreVio.Tests
 			Assert.Equal(EntityType.Camera, WaitFor(() => door.GetEntity(m_camA)).Type);
 			Assert.Null(door.GetEntity(m_camB));
 			Assert.Null(archive.GetDevice(m_yard));
+			ExportParamsNative fromArchive = Native(m_camA);
+			fromArchive.DataStoreUuid = uuid;
 			using (IRequestor req = Acc.CreateRequestor())
+			using (IExport running = Acc.CreateExport(fromArchive))
 			{
-				IFrame frame = null;
-				req.ResultFrameReceived += (id, e, f) => frame = f;
-				req.Query(1, new RequestParams { DataStoreUuid = uuid, DeviceId = m_camA, Timestamp = m_t0.AddMinutes(20), TimestampRoundMode = QueryMatch.Closest, Resolution = new Size(160, 120) });
-				Assert.Equal(m_t0.AddMinutes(20), WaitFor(() => frame).Timestamp);
+				(AvgError e, IFrame f)? got = null;
+				req.ResultFrameReceived += (id, e, f) => got = (e, f);
+				var p = new RequestParams { DataStoreUuid = uuid, DeviceId = m_camA, Timestamp = m_t0.AddMinutes(20), TimestampRoundMode = QueryMatch.Closest, Resolution = new Size(160, 120) };
+				req.Query(1, p);
+				Assert.Equal(m_t0.AddMinutes(20), WaitFor(() => got).Value.f.Timestamp);
+				int changed = 0;
+				archive.InfoChanged += () => Interlocked.Increment(ref changed);
+				var hold = new ManualResetEventSlim();
+				Core.Post(() => hold.Wait(5000)); // keeps the core busy so the export still runs when the archive closes
+				Assert.Equal(AvgError.Success, running.Start());
+				Assert.Equal(AvgError.Success, archive.Close());
+				hold.Set();
+				Assert.True(WaitFor(() => changed > 0));
+				Assert.False(archive.IsOpen);
+				Assert.Equal(AvgError.InvalidState, archive.Close());
+				Assert.Equal(ExportState.Stopped, Ended(running)); // closing ends the archive's jobs
+				got = null;
+				req.Query(2, p);
+				Assert.Equal(AvgError.NotFound, WaitFor(() => got).Value.e);
 			}
-			int changed = 0;
-			archive.InfoChanged += () => Interlocked.Increment(ref changed);
-			Assert.Equal(AvgError.Success, archive.Close());
-			Assert.True(WaitFor(() => changed > 0));
-			Assert.False(archive.IsOpen);
-			Assert.Equal(AvgError.InvalidState, archive.Close());
+			using (IExport x = Acc.CreateExport(fromArchive)) Assert.Equal(AvgError.NotFound, x.Start());
 		}
 
 		[Fact]

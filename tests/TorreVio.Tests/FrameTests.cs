@@ -46,6 +46,7 @@ namespace TorreVio.Tests
 						Color c = bmp.GetPixel(3, 2);
 						int i = (2 * 80 + 3) * 4;
 						Assert.Equal((data[i + 2], data[i + 1], data[i]), (c.R, c.G, c.B));
+						Assert.NotEqual(Color.Black.ToArgb(), bmp.GetPixel(79, 59).ToArgb()); // the camera's background
 					}
 				}
 			}

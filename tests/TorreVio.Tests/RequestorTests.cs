@@ -81,6 +81,9 @@ namespace TorreVio.Tests
 			RequestParams outside = At(2.04, QueryMatch.Closest);
 			outside.TimestampMin = T0.AddSeconds(2.05);
 			Assert.Equal((AvgError.NotFound, (IFrame)null), Ask(outside));
+			RequestParams byNvr = At(2, QueryMatch.Equal);
+			(byNvr.DataStoreUuid, byNvr.NvrUuid) = (null, NvrUuid);
+			using (IFrame f = Ask(byNvr).f) Assert.Equal(T0.AddSeconds(2), f.Timestamp);
 			RequestParams unknown = At(2, QueryMatch.Equal);
 			unknown.DeviceId = "no-such-camera";
 			Assert.Equal((AvgError.NotFound, (IFrame)null), Ask(unknown));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Galrarel;
@@ -60,7 +61,7 @@ namespace TorreVio.Tests
 		}
 	}
 
-	public class NvrTests : SiteTest
+	public class NvrTests : CameraTest
 	{
 		[Fact]
 		public void RecorderInfoReadsTheSiteAndFollowsItsChanges()
@@ -89,13 +90,29 @@ namespace TorreVio.Tests
 		}
 
 		[Fact]
-		public void DecompressionBiasReadsBackEachQuality()
+		public void DecompressionBiasReadsBackAndSamplesTheFrames()
 		{
+			AddCamera("Cam");
+			var frames = new Dictionary<ImageQuality, byte[]>();
 			foreach (ImageQuality q in Enum.GetValues(typeof(ImageQuality)))
 			{
 				Acc.DecompressionBias = q;
 				Assert.Equal(q, Acc.DecompressionBias);
+				using (IRequestor req = Acc.CreateRequestor())
+				{
+					IFrame got = null;
+					req.ResultFrameReceived += (id, e, f) => got = f;
+					req.Query(1, new RequestParams { DataStoreUuid = NvrUuid, DeviceId = CameraId, Timestamp = T0.AddSeconds(2) });
+					using (var f = (IFrameImageRaw)WaitFor(() => got)) frames[q] = f.GetAsArray();
+				}
 			}
+			// Each pixel holds the sampled pixel at the start of its step-by-step block.
+			bool Sampled(byte[] px, int step) => Enumerable.Range(0, 320 * 240).All(i => BitConverter.ToInt32(px, i * 4) == BitConverter.ToInt32(px, ((i / 320 - i / 320 % step) * 320 + i % 320 - i % 320 % step) * 4));
+			Assert.True(Sampled(frames[ImageQuality.Low], 3));
+			Assert.True(Sampled(frames[ImageQuality.Medium], 2));
+			Assert.False(Sampled(frames[ImageQuality.Medium], 3));
+			Assert.False(Sampled(frames[ImageQuality.High], 2));
+			Assert.Equal(frames[ImageQuality.High], frames[ImageQuality.Max]);
 		}
 	}
 }

@@ -102,6 +102,10 @@ namespace TorreVio.Tests
 			using (IStreamWindow w = Acc.CreateStreamWindow(g, cam))
 			using (var control = new Control { Size = new Size(160, 120) })
 			{
+				Assert.Throws<NullReferenceException>(() => Acc.CreateStreamWindow(g, null));
+				Assert.Throws<NullReferenceException>(() => Acc.CreateStreamCallback(g, null));
+				GC.Collect();
+				GC.WaitForPendingFinalizers(); // the half-built streams' finalizers release nothing
 				var handle = control.Handle;
 				w.StreamControl = control;
 				w.Overlays = Overlay.RecordingSymbol | Overlay.ImageTime;
