@@ -20,6 +20,7 @@ namespace TorreVio
             mk_maximumMemSizeThreshold = maximumMemSizeThreshold;
             mk_interAllocationThreshold = pInterAllocationThreshold;
             mk_maxTimeBetweenCollections = pMaxTimeBetweenCollections;
+            m_pCollectionTimer.Start();
         }
         
         #endregion
