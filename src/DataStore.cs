@@ -98,14 +98,14 @@ namespace TorreVio
         }
 
         [SpecialName]
-        protected virtual void raise_DeviceListAdd(String value0)
+        protected virtual void raise_DeviceListAdd(String deviceId)
         {
             // Copying to a local means a concurrent unsubscribe cannot make the field null between
             // the check and the call.
             UuidHandler handler = this.m_deviceListAdd;
             if (handler != null)
             {
-                handler(value0);
+                handler(deviceId);
             }
         }
 
@@ -118,14 +118,14 @@ namespace TorreVio
         }
 
         [SpecialName]
-        protected virtual void raise_TextSourceAdd(String value0)
+        protected virtual void raise_TextSourceAdd(String textSourceId)
         {
             // Handlers run synchronously in subscription order, and an exception from one stops
             // the ones after it.
             UuidHandler handler = this.m_textSourceAdd;
             if (handler != null)
             {
-                handler(value0);
+                handler(textSourceId);
             }
         }
 
@@ -138,12 +138,12 @@ namespace TorreVio
         }
 
         [SpecialName]
-        protected virtual void raise_TextSourceRemove(String value0)
+        protected virtual void raise_TextSourceRemove(String textSourceId)
         {
             UuidHandler handler = this.m_textSourceRemove;
             if (handler != null)
             {
-                handler(value0);
+                handler(textSourceId);
             }
         }
     }

@@ -24,10 +24,10 @@ namespace TorreVio
         }
 
         public virtual event UuidHandler EntityListAdd;
-        protected virtual void raise_EntityListAdd(string value0)
+        protected virtual void raise_EntityListAdd(string entityId)
         {
             UuidHandler handler = EntityListAdd;
-            if (handler != null) handler(value0);
+            if (handler != null) handler(entityId);
         }
 
         private DeviceCbProxy m_pCbProxy = null;

@@ -144,12 +144,12 @@ namespace TorreVio
 		private ManualRecordStateChangeHandler m_manualRecordStateChange;
 
 		[System.Runtime.CompilerServices.SpecialName]
-		protected virtual void raise_ManualRecordStateChange(string value0, string value1, [MarshalAs(UnmanagedType.U1)] bool value2)
+		protected virtual void raise_ManualRecordStateChange(string nvrUuid, string deviceId, [MarshalAs(UnmanagedType.U1)] bool bIsManuallyRecording)
 		{
-			ManualRecordStateChangeHandler fm_manualRecordStateChange = m_manualRecordStateChange;
-			if (fm_manualRecordStateChange != null)
+			ManualRecordStateChangeHandler handler = m_manualRecordStateChange;
+			if (handler != null)
 			{
-				fm_manualRecordStateChange(value0, value1, value2);
+				handler(nvrUuid, deviceId, bIsManuallyRecording);
 			}
 		}
 		public virtual event ManualRecordErrorHandler ManualRecordError
@@ -169,12 +169,12 @@ namespace TorreVio
 		private ManualRecordErrorHandler m_manualRecordError;
 
 		[System.Runtime.CompilerServices.SpecialName]
-		protected virtual void raise_ManualRecordError(string value0, string value1, [MarshalAs(UnmanagedType.U1)] bool value2, AvgError value3)
+		protected virtual void raise_ManualRecordError(string nvrUuid, string deviceId, [MarshalAs(UnmanagedType.U1)] bool bIsManuallyRecording, AvgError error)
 		{
-			ManualRecordErrorHandler fm_manualRecordError = m_manualRecordError;
-			if (fm_manualRecordError != null)
+			ManualRecordErrorHandler handler = m_manualRecordError;
+			if (handler != null)
 			{
-				fm_manualRecordError(value0, value1, value2, value3);
+				handler(nvrUuid, deviceId, bIsManuallyRecording, error);
 			}
 		}
 	}

@@ -23,14 +23,14 @@ namespace TorreVio
 
 		public virtual event EventStreamerEventHandler NewEvent;
 
-		protected virtual void raise_NewEvent( IEvent value0 )
+		protected virtual void raise_NewEvent( IEvent newEvent )
 		{
 			// Taking a local copy keeps a concurrent unsubscribe from turning the delegate null
 			// between the check and the call.
 			EventStreamerEventHandler handler = NewEvent;
 			if (handler != null)
 			{
-				handler(value0);
+				handler(newEvent);
 			}
 		}
 

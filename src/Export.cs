@@ -20,10 +20,10 @@ namespace TorreVio
         /// </summary>
         private delegate void RaiseExportChangedEventDelegate_(ExportState state, ExportProgress progress);
         public virtual event ExportProgressHandler ProgressChanged;
-        protected virtual void raise_ProgressChanged(ExportState value0, ExportProgress value1)
+        protected virtual void raise_ProgressChanged(ExportState state, ExportProgress progress)
         {
             ExportProgressHandler handler = ProgressChanged;
-            if (handler != null) handler(value0, value1);
+            if (handler != null) handler(state, progress);
         }
         private ExportCbProxy m_pCbProxy = null;
         private unsafe ExportNativeImpl* m_pNativeImpl = null;

@@ -46,14 +46,14 @@ namespace TorreVio
         }
 
         [SpecialName]
-        protected virtual void raise_NvrListAdd(string value0)
+        protected virtual void raise_NvrListAdd(string nvrUuid)
         {
             // Copying the field first means a remove on another thread between the null check and
             // the call can't leave a null delegate to invoke.
-            UuidHandler NvrListAdd = this.m_nvrListAdd;
-            if (NvrListAdd != null)
+            UuidHandler handler = this.m_nvrListAdd;
+            if (handler != null)
             {
-                NvrListAdd(value0);
+                handler(nvrUuid);
             }
         }
 
@@ -73,14 +73,13 @@ namespace TorreVio
         }
 
         [SpecialName]
-        protected virtual void raise_FileArchiveListAdd(string value0, string value1)
+        protected virtual void raise_FileArchiveListAdd(string dataStoreUuid, string nvrUuid)
         {
-            // Uses the same copy-then-check as raise_NvrListAdd; value0 is the data-store uuid and
-            // value1 the recorder uuid, as RaiseFileArchiveListAddEventGuiT_ passes them.
-            Uuid2Handler FileArchiveListAdd = this.m_fileArchiveListAdd;
-            if (FileArchiveListAdd != null)
+            // Uses the same copy-then-check as raise_NvrListAdd.
+            Uuid2Handler handler = this.m_fileArchiveListAdd;
+            if (handler != null)
             {
-                FileArchiveListAdd(value0, value1);
+                handler(dataStoreUuid, nvrUuid);
             }
         }
 

@@ -32,10 +32,10 @@ namespace TorreVio
 		[System.Runtime.CompilerServices.SpecialName]
 		protected virtual void raise_ResultFrameReceived( uint requestId, AvgError error, IFrame frame )
 		{
-			RequestResultFrameHandler fm_frameEvent = m_frameEvent;
-			if( fm_frameEvent != null )
+			RequestResultFrameHandler handler = m_frameEvent;
+			if( handler != null )
 			{
-				fm_frameEvent( requestId, error, frame );
+				handler( requestId, error, frame );
 			}
 			else if( frame != null )
 			{

@@ -35,10 +35,10 @@ namespace TorreVio
 		[System.Runtime.CompilerServices.SpecialName]
 		protected virtual void raise_AudioAvailable()
 		{
-			VoidHandler fm_audioAvailable = m_audioAvailable;
-			if (fm_audioAvailable != null)
+			VoidHandler handler = m_audioAvailable;
+			if (handler != null)
 			{
-				fm_audioAvailable();
+				handler();
 			}
 		}
 		public virtual event VoidHandler AudioOutAvailable
@@ -60,10 +60,10 @@ namespace TorreVio
 		[System.Runtime.CompilerServices.SpecialName]
 		protected virtual void raise_AudioOutAvailable()
 		{
-			VoidHandler fm_audioOutAvailable = m_audioOutAvailable;
-			if (fm_audioOutAvailable != null)
+			VoidHandler handler = m_audioOutAvailable;
+			if (handler != null)
 			{
-				fm_audioOutAvailable();
+				handler();
 			}
 		}
 		public void HandleAudioAvailableEvent()

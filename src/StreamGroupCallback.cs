@@ -73,10 +73,10 @@ namespace TorreVio
 		[System.Runtime.CompilerServices.SpecialName]
 		protected virtual void raise_InfoChanged()
 		{
-			VoidHandler fm_infoChanged = m_infoChanged;
-			if (fm_infoChanged != null)
+			VoidHandler handler = m_infoChanged;
+			if (handler != null)
 			{
-				fm_infoChanged();
+				handler();
 			}
 		}
 		public virtual event VoidHandler TimeChanged
@@ -98,10 +98,10 @@ namespace TorreVio
 		[System.Runtime.CompilerServices.SpecialName]
 		protected virtual void raise_TimeChanged()
 		{
-			VoidHandler fm_timeChanged = m_timeChanged;
-			if (fm_timeChanged != null)
+			VoidHandler handler = m_timeChanged;
+			if (handler != null)
 			{
-				fm_timeChanged();
+				handler();
 			}
 		}
 		public virtual unsafe PlaybackMode Mode
