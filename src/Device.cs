@@ -72,7 +72,7 @@ namespace TorreVio
                 }
                 finally
                 {
-                    ((IDisposable)m_mapMutex).Dispose();
+                    m_mapMutex.Dispose();
                 }
             else
                 ReleaseNativeImpl();

@@ -62,11 +62,8 @@ namespace TorreVio
             // State and progress are copied into managed values here, so the queued call never
             // reads through the native pointers after this method returns.
             object[] args = new object[2];
-            args[0] = (ExportState)(*(int*)state);
-
-            ExportProgress exportProgress;
-            exportProgress = Convert(progress);
-            args[1] = exportProgress;
+            args[0] = (ExportState)(*state);
+            args[1] = Convert(progress);
 
             Invoker.BeginInvoke(new RaiseExportChangedEventDelegate_(RaiseExportChangedEventGuiT_), args);
         }

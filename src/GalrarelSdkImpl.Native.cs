@@ -29,7 +29,7 @@ namespace TorreVio
                     }
                     else
                     {
-                        var foo = Invoker.InvokeObject;
+                        _ = Invoker.InvokeObject;
                     }
                 }
                 return new GalrarelControlCenter();

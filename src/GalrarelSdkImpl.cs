@@ -61,7 +61,7 @@ namespace TorreVio
 
         private void SdkThread_()
         {
-            var foo = Invoker.InvokeObject;
+            _ = Invoker.InvokeObject;
             try
             {
                 Debug.WriteLine("Running application");

@@ -68,7 +68,7 @@ namespace TorreVio
         {
             // MethodInvoker lets the raise method be passed as a Delegate, and InfoChanged is
             // raised only when Invoker runs that delegate.
-            Invoker.BeginInvoke((Delegate) new MethodInvoker(this.RaiseInfoChangedEventGuiT_));
+            Invoker.BeginInvoke(new MethodInvoker(this.RaiseInfoChangedEventGuiT_));
         }
 
         private void RaiseInfoChangedEventGuiT_()

@@ -31,7 +31,7 @@ namespace TorreVio
                 }
                 finally
                 {
-                    ((IDisposable)this.m_pNativeImpl).Dispose();
+                    this.m_pNativeImpl.Dispose();
                 }
         }
 
@@ -40,7 +40,7 @@ namespace TorreVio
             this.Dispose(true);
             // Disposal is complete at this point, so the garbage collector is told to skip this
             // object's finalizer.
-            GC.SuppressFinalize((object) this);
+            GC.SuppressFinalize(this);
         }
     }
 }
