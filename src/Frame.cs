@@ -60,14 +60,13 @@ namespace TorreVio
 
         static Frame()
         {
-            TimeSpan minPressureDecayDelay = new TimeSpan(0, 0, 0, 10, 0);
-            TimeSpan maxPressureDecayDelay = new TimeSpan(0, 0, 0, 0, 500);
+            TimeSpan maxTimeBetweenCollections = new TimeSpan(0, 0, 0, 10, 0);
+            TimeSpan interAllocationThreshold = new TimeSpan(0, 0, 0, 0, 500);
             const long minReclaimInBytes = 1024L * 1024;
             const long maxReclaimInBytes = 1024L * 1024 * 256;
-            // Built once per process and shared by all frames, with byte bounds of 1 MiB and 256
-            // MiB; the 500 ms span is passed before the 10 s span.
+            // Built once per process and shared by all frames, with byte bounds of 1 MiB and 256 MiB.
             m_memoryPressure = new MemoryPressure(
-                minReclaimInBytes, maxReclaimInBytes, maxPressureDecayDelay, minPressureDecayDelay);
+                minReclaimInBytes, maxReclaimInBytes, interAllocationThreshold, maxTimeBetweenCollections);
         }
     }
 }
