@@ -40,23 +40,11 @@ namespace TorreVio
 		{
 			if( disposing )
 			{
-				try
-				{
-				}
-				finally
-				{
-					base.Dispose( true );
-				}
+				base.Dispose( true );
 			}
 			else
 			{
-				try
-				{
-				}
-				finally
-				{
-					base.Dispose( false );
-				}
+				base.Dispose( false );
 			}
 		}
 	}
@@ -107,23 +95,11 @@ namespace TorreVio
 		{
 			if( disposing )
 			{
-				try
-				{
-				}
-				finally
-				{
-					base.Dispose( true );
-				}
+				base.Dispose( true );
 			}
 			else
 			{
-				try
-				{
-				}
-				finally
-				{
-					base.Dispose( false );
-				}
+				base.Dispose( false );
 			}
 		}
 

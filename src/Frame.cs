@@ -34,7 +34,7 @@ namespace TorreVio
                 try {
                     // Do the managed dispose
                     DisposeManaged();
-                } finally { try { m_mutex.Dispose(); } finally { try { m_pFrame.Dispose(); } finally {} }
+                } finally { try { m_mutex.Dispose(); } finally { m_pFrame.Dispose(); }
                 }
             }
             else

@@ -26,13 +26,7 @@ namespace TorreVio
             // The native object is disposed only when disposing is true, so a call with false
             // releases nothing.
             if (disposing)
-                try
-                {
-                }
-                finally
-                {
-                    this.m_pNativeImpl.Dispose();
-                }
+                this.m_pNativeImpl.Dispose();
         }
 
         public void Dispose()

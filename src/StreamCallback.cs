@@ -147,23 +147,11 @@ namespace TorreVio
 		{
 			if( disposing )
 			{
-				try
-				{
-				}
-				finally
-				{
-					base.Dispose( true );
-				}
+				base.Dispose( true );
 			}
 			else
 			{
-				try
-				{
-				}
-				finally
-				{
-					base.Dispose( false );
-				}
+				base.Dispose( false );
 			}
 		}
 	}
@@ -180,23 +168,11 @@ namespace TorreVio
 		{
 			if( disposing )
 			{
-				try
-				{
-				}
-				finally
-				{
-					base.Dispose( true );
-				}
+				base.Dispose( true );
 			}
 			else
 			{
-				try
-				{
-				}
-				finally
-				{
-					base.Dispose( false );
-				}
+				base.Dispose( false );
 			}
 		}
 	}
