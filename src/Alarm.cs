@@ -1,5 +1,5 @@
 /*
- * Wraps one native alarm: assign and release hand native helpers a pointer 4 bytes into
+ * Wraps one native alarm: assign and release hand native helpers the address of the alarm ref in
  * m_pNativeImpl, and change notices are queued through Invoker.BeginInvoke so InfoChanged fires
  * only if the weak owner reference still holds a GalrarelControlCenter. The DEBUG define keeps the
  * Debug.WriteLine traces compiled.
@@ -28,12 +28,12 @@ namespace TorreVio
 
 		public virtual unsafe void AssignAlarm()
 		{
-			Module1.efz(Module1.ehe((Galrarel.ao*)((byte*)m_pNativeImpl + 4)));
+			Module1.efz(Module1.ehe(&m_pNativeImpl->m_alarm));
 		}
 
 		public virtual unsafe void UnassignAlarm()
 		{
-			Module1.ega(Module1.ehe((Galrarel.ao*)((byte*)m_pNativeImpl + 4)));
+			Module1.ega(Module1.ehe(&m_pNativeImpl->m_alarm));
 		}
 
 		public void HandleInfoChangedEvent()

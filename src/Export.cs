@@ -1,6 +1,6 @@
 /*
  * Export wraps a native export job. Start, Stop, Pause, Resume, State and Error all take the
- * address 4 bytes past m_pNativeImpl and pass it through Module1.evv. They then hand that result
+ * address of the export ref in m_pNativeImpl and pass it through Module1.evv. They then hand that result
  * to a per-operation Module1 call and cast its result to AvgError or ExportState. Native change
  * notifications arrive in HandleExportChangedEvent, which copies the state and progress into
  * managed values and queues RaiseExportChangedEventGuiT_ through Invoker.BeginInvoke to fire
@@ -33,12 +33,12 @@ namespace TorreVio
             ReleaseNativeImpl();
         }
 
-        public virtual unsafe AvgError Start() { return (AvgError)Module1.evo(Module1.evv((Galrarel.gm*)((byte*)m_pNativeImpl + 4))); }
-        public virtual unsafe AvgError Stop() { return (AvgError)Module1.evp(Module1.evv((Galrarel.gm*)((byte*)m_pNativeImpl + 4))); }
-        public virtual unsafe AvgError Pause() { return (AvgError)Module1.evq(Module1.evv((Galrarel.gm*)((byte*)m_pNativeImpl + 4))); }
-        public virtual unsafe AvgError Resume() { return (AvgError)Module1.evr(Module1.evv((Galrarel.gm*)((byte*)m_pNativeImpl + 4))); }
-        public virtual unsafe ExportState State { get { return (ExportState)Module1.evs(Module1.evv((Galrarel.gm*)((byte*)m_pNativeImpl + 4))); } }
-        public virtual unsafe AvgError Error { get { return (AvgError)Module1.evu(Module1.evv((Galrarel.gm*)((byte*)m_pNativeImpl + 4))); } }
+        public virtual unsafe AvgError Start() { return (AvgError)Module1.evo(Module1.evv(&m_pNativeImpl->m_export)); }
+        public virtual unsafe AvgError Stop() { return (AvgError)Module1.evp(Module1.evv(&m_pNativeImpl->m_export)); }
+        public virtual unsafe AvgError Pause() { return (AvgError)Module1.evq(Module1.evv(&m_pNativeImpl->m_export)); }
+        public virtual unsafe AvgError Resume() { return (AvgError)Module1.evr(Module1.evv(&m_pNativeImpl->m_export)); }
+        public virtual unsafe ExportState State { get { return (ExportState)Module1.evs(Module1.evv(&m_pNativeImpl->m_export)); } }
+        public virtual unsafe AvgError Error { get { return (AvgError)Module1.evu(Module1.evv(&m_pNativeImpl->m_export)); } }
 
         /// <summary>
         /// Copies the native progress record field by field from fixed byte offsets: percent is the

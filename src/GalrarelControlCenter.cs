@@ -89,10 +89,10 @@ namespace TorreVio
             // cast directly between ImageQuality and ImageQuality_t, so values map by their
             // numbers.
             get =>
-                ((ImageQuality) NativeMethods.GetDecompressionBias(NativeMethods.GetImagingSettings((AccT*) ((byte*) this.m_pNativeImpl + 8))));
+                ((ImageQuality) NativeMethods.GetDecompressionBias(NativeMethods.GetImagingSettings(&this.m_pNativeImpl->m_acc)));
             set
             {
-                NativeMethods.SetDecompressionBias(NativeMethods.GetImagingSettings((AccT*) ((byte*) this.m_pNativeImpl + 8)), (ImageQuality_t) value);
+                NativeMethods.SetDecompressionBias(NativeMethods.GetImagingSettings(&this.m_pNativeImpl->m_acc), (ImageQuality_t) value);
             }
         }
 
