@@ -43,10 +43,10 @@ namespace TorreVio
 			Invoker.BeginInvoke(new AlarmCb(RaiseInfoChangedAlarmGuiT_), m_pwAcc);
 		}
 
-		private void RaiseInfoChangedAlarmGuiT_(System.WeakReference pAlarm)
+		private void RaiseInfoChangedAlarmGuiT_(System.WeakReference pAcc)
 		{
 			// A collected owner leaves Target null, the type test fails and the event is dropped.
-			if (pAlarm.Target is GalrarelControlCenter)
+			if (pAcc.Target is GalrarelControlCenter)
 			{
 				System.Diagnostics.Debug.WriteLine("Alarm raising event");
 				raise_InfoChanged();

@@ -28,9 +28,9 @@ namespace TorreVio
 
         #region Public Functions
         /// <summary>
-        /// Handle native callback when the list of DataStores is added to
+        /// Handle native callback when the list of devices is added to
         /// </summary>
-        /// <param name="addedDeviceId">UUID of new DataStore</param>
+        /// <param name="addedDeviceId">UUID of new device</param>
         unsafe public void HandleDeviceListAdd(bc* addedDeviceId)
         {
             DataStore pTempParentSource = m_parent.Target as DataStore;
